@@ -1,0 +1,23 @@
+using Sfs2X;
+using Sfs2X.Core;
+using Sfs2X.Entities;
+using Sfs2X.Requests;
+using UnityEngine;
+public class MatchingController : MonoBehaviour
+{
+    private SmartFox sfs;
+    // Start is called before the first frame update
+    void Start()
+    {
+        sfs = Connector.instance.sfs;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+
+    
+    
+}

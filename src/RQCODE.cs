@@ -1,0 +1,13 @@
+using Newtonsoft.Json;
+
+public class RQCODE
+{
+	[JsonProperty]
+	public int code;
+    [JsonProperty]
+    public string message;          
+
+
+    public RQCODE() { }
+   
+}
