@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using Model.RESP;
 using Utils.Common;
 using UnityEngine.SceneManagement;
-using UnityEngine.Networking;
 using DefaultNamespace;
 
 public class FilterScript : MonoBehaviour

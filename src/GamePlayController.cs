@@ -12,7 +12,6 @@ using Model.Package;
 using Model.RESP;
 using Newtonsoft.Json;
 using UnityEngine.UI;
-using UnityEngine.Serialization;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Variables;
 using TMPro;

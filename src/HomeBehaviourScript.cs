@@ -13,10 +13,8 @@ using UnityEngine.UI;
 using Model.REQ;
 using Model.RESP;
 using Utils.Common;
-using StringConstants;
 using Utils.Home.Store;
 using DefaultNamespace;
-using Firebase;
 using Model.GeneralConfig;
 
 public partial class HomeBehaviourScript : MonoBehaviour,DefaultNamespace.StoreUpdateListener
@@ -172,7 +170,7 @@ public partial class HomeBehaviourScript : MonoBehaviour,DefaultNamespace.StoreU
         RoomVariable config = Constance.GetRoomVariable(sfs, "LOBBY_BANNER");
         if (config == null)
             return;
-        RESP_Banner banner = ObjUtils.objFromJson<RESP_Banner>(config.Value.ToJson());
+        RESP_Banner banner = ObjUtils.objFromJson<RESP_Banner>(config.GetSFSObjectValue().ToJson());
 
         if (banner.Data.Count > 0)
         {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DefaultNamespace;
-using Facebook.Unity;
 using Model;
 using UnityEngine;
 using UnityEngine.Events;

@@ -9,7 +9,7 @@ public class MatchingController : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        sfs = Connector.instance.sfs;
+        sfs = DefaultNamespace.BasicSFSManager.getInstance(gameObject).getSFS();
     }
 
     // Update is called once per frame

@@ -10,7 +10,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DefaultNamespace;
-using Firebase.Auth;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

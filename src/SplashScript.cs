@@ -8,7 +8,6 @@
 using System.Collections.Generic;
 using DefaultNamespace;
 using Sfs2X;
-using Sfs2X.Logging;
 using ToastPlugin;
 using UnityEngine;
 using UnityEngine.UI;

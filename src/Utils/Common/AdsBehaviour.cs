@@ -13,7 +13,7 @@ namespace Utils.Common
 
         private int ms;
         public static AdsBehaviour _adsBehaviour;
-        string api = "http://ads.example/api/v1/ads/";
+        [SerializeField] string api = "http://ads.example/api/v1/ads/";
 
         HttpWebResponse response;
 

@@ -272,7 +272,7 @@ namespace Utils.Common
             return profiles;
         }
 
-        public static string formatMoneyString(string money)
+        public static string formatMoneyString(this string money)
         {
             if (money.Length >= 4)
             {

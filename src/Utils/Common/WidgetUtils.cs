@@ -1,7 +1,6 @@
 using System.Collections;
 using DefaultNamespace;
 using UnityEngine;
-using UnityEngine.PlayerLoop;
 using UnityEngine.UI;
 
 namespace Utils.Common
@@ -16,7 +15,7 @@ namespace Utils.Common
         }
 
 
-        public static IEnumerator LoadImageUrl(Image image, string url, Sprite loading, Sprite error)
+        public static IEnumerator LoadImageUrl(Image image, string url, Sprite loading = null, Sprite error = null)
         {
             if (url == null)
             {
@@ -36,7 +35,7 @@ namespace Utils.Common
             }
         }
 
-        public static IEnumerator LoadMultipleImageUrl(Image image,Image image1, string url, Sprite loading, Sprite error)
+        public static IEnumerator LoadMultipleImageUrl(Image image,Image image1, string url, Sprite loading = null, Sprite error = null)
         {
             if (url == null)
             {

@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+
+namespace model.BaseModel
+{
+    public class BaseResult
+    {
+        [JsonProperty("code")]
+        public int Code { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for the procedural-image plug-in's corner modifier base and its ID attribute.
+using System;
+
+namespace UnityEngine.UI.ProceduralImage
+{
+    public abstract class ProceduralImageModifier : MonoBehaviour
+    {
+        public abstract Vector4 CalculateRadius(Rect imageRect);
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class ModifierIDAttribute : Attribute
+    {
+        public readonly string name;
+
+        public ModifierIDAttribute(string name) { this.name = name; }
+    }
+}
