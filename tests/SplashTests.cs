@@ -3,7 +3,6 @@ using UnityEngine.SceneManagement;
 using Utils.Common;
 using Xunit;
 
-[Collection("engine")]
 public class SplashTests
 {
     [Fact]

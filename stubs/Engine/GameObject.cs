@@ -15,7 +15,6 @@ namespace UnityEngine
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) { this.name = name; components.Add(new Transform { gameObject = this }); EngineHost.objects.Add(this); }
 
         internal bool Chain => self && (transform.parent == null || transform.parent.gameObject.Chain);
@@ -23,7 +22,6 @@ namespace UnityEngine
         public bool activeInHierarchy => !destroyed && Chain && !transform.Root.gameObject.asset;
         public bool active { get => activeInHierarchy; set => SetActive(value); }
         public void SetActive(bool value) { if (self == value) return; self = value; Activate(); }
-        public bool CompareTag(string t) => tag == t;
 
         internal IEnumerable<GameObject> Tree()
         {
@@ -84,7 +82,6 @@ namespace UnityEngine
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public bool CompareTag(string t) => gameObject.tag == t;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
     }
@@ -103,7 +100,7 @@ namespace UnityEngine
         {
             bool live = !destroyed && gameObject.activeInHierarchy;
             if (live && !mbAwake) { mbAwake = true; EngineHost.Send(this, "Awake"); }
-            bool should = live && enabled && !destroyed;
+            bool should = !destroyed && gameObject.activeInHierarchy && enabled;
             if (should != mbOn) { mbOn = should; EngineHost.Send(this, should ? "OnEnable" : "OnDisable"); }
             if (!live) EngineHost.StopCoroutines(this);
         }

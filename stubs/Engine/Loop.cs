@@ -90,17 +90,17 @@ namespace UnityEngine
 
         static void Call(MonoBehaviour mb, string name, object[] args, bool must)
         {
-            if (!methods.TryGetValue((mb.GetType(), name), out MethodInfo m))
+            if (!methods.TryGetValue((mb.GetType(), name + args.Length), out MethodInfo m))
             {
                 for (Type t = mb.GetType(); m == null && t != typeof(MonoBehaviour); t = t.BaseType)
                     m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
-                methods[(mb.GetType(), name)] = m;
+                        .Where(x => x.Name == name && x.GetParameters().Length <= args.Length).OrderByDescending(x => x.GetParameters().Length).FirstOrDefault();
+                methods[(mb.GetType(), name + args.Length)] = m;
             }
-            if (m == null) { if (must) Debug.LogError($"Trying to Invoke method: {mb.GetType().Name}.{name} couldn't be called."); return; }
+            if (m == null) { if (must) Debug.LogError($"Invoke: {mb.GetType().Name} has no method {name}"); return; }
             try
             {
-                object r = m.Invoke(mb, m.GetParameters().Length == 0 ? null : args.Take(1).ToArray());
+                object r = m.Invoke(mb, args.Take(m.GetParameters().Length).ToArray());
                 if (r is IEnumerator e) mb.StartCoroutine(e);
             }
             catch (TargetInvocationException ex) { LogException(ex.InnerException); }
@@ -116,7 +116,7 @@ namespace UnityEngine
         {
             if (!mb.gameObject.activeInHierarchy)
             {
-                Debug.LogError($"Coroutine couldn't be mbStarted because the game object '{mb.name}' is inactive!");
+                Debug.LogError($"Coroutine couldn't be started because the game object '{mb.name}' is inactive!");
                 return null;
             }
             var co = new Coroutine { owner = mb };

@@ -9,8 +9,8 @@ namespace UnityEngine
     public enum KeyCode { None, Space, Escape }
     public enum LocationServiceStatus { Stopped, Initializing, Running, Failed }
     public enum ScreenOrientation { Portrait = 1, LandscapeLeft = 3, Landscape = 3 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum DeviceType { Unknown, Handheld, Console, Desktop }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
+    public enum DeviceType { Desktop }
     public enum OperatingSystemFamily { Other, MacOSX, Windows, Linux }
 
     public static class Input
@@ -70,7 +70,7 @@ namespace UnityEngine
         public static bool isEditor => false;
         public static int targetFrameRate { get; set; } = -1;
         public static void Quit() => Quit(0);
-        public static void Quit(int exitCode) { quitCalled = true; Debug.Log("Application.Quit(" + exitCode + ")"); }
+        public static void Quit(int exitCode) => quitCalled = true;
     }
 
     public static class SystemInfo
