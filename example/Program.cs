@@ -54,8 +54,10 @@ namespace Example
                 case "uservar": Scenes.Server.SetUserVariable(Scenes.Player, arg, last); break;
                 case "opponent": Scenes.Server.SendObjectMessage(Scenes.Opponent, Scenes.Match, rest); break;
                 case "say": Scenes.Server.SendPublicMessage(Scenes.Opponent, Scenes.Match, rest); break;
-                case "drop": Scenes.Server.Drop(Scenes.Player); break;
+                case "drop": Scenes.Server.Drop(arg == "opponent" ? Scenes.Opponent : Scenes.Player); break;
                 case "pause": EngineHost.Broadcast("OnApplicationPause", bool.Parse(arg)); break;
+                case "pref": if (int.TryParse(last, out int n)) PlayerPrefs.SetInt(arg, n); else PlayerPrefs.SetString(arg, last); break;
+                case "load": Scenes.Load(rest); break;
                 case "show": Scenes.Show(); break;
                 default: return false;
             }

@@ -21,6 +21,7 @@ namespace Example
         public static SFSServer Server;
         public static string Player, Opponent, Match;
         static JObject seed;
+        static AdsConfigServer ads;
 
         public static SFSServer Start(string json = null)
         {
@@ -34,7 +35,7 @@ namespace Example
             JToken me = seed["users"].First(u => u["session"] != null);
             Player = (string)me["name"];
             Opponent = seed["users"].Select(u => (string)u["name"]).First(n => n != Player);
-            Match = seed["rooms"].Select(r => (string)r["name"]).First(n => n.StartsWith(Player));
+            Match = seed["rooms"].Select(r => (string)r["name"]).First(n => n != Constance.LOBBY_ROOM);
             PlayerPrefs.SetString(Constance.URL_HOST, "127.0.0.1");
             PlayerPrefs.SetString(Constance.USER_SESSION, (string)me["session"]);
             RegisterAssets();
@@ -85,6 +86,9 @@ namespace Example
             switch (scene)
             {
                 case "Splash":
+                    ads?.Dispose();
+                    ads = new AdsConfigServer(seed["ads"]?.ToString() ?? "{}");
+                    Add<AdsBehaviour>("Ads", a => Set(a, "api", ads.Url));
                     Add<SplashScript>("Splash", s =>
                     {
                         foreach (string n in new[] { "_dropdownServer", "btnConnect", "inputIpAddress" }) s.transform.Find(n).SetParent(s.testObject.transform, false);
@@ -140,6 +144,7 @@ namespace Example
             Add<GamePlayController>("GamePlay", c =>
             {
                 c.gameObject.AddComponent<AudioSource>();
+                c.Player1Point.text = c.Player2Point.text = "0";
                 c.background.AddComponent<SpriteRenderer>();
                 c.PlayAgain.gameObject.AddComponent<Image>();
                 c.ShootButton.AddComponent<Button>().onClick.AddListener(c.ShootButtonClick);
@@ -293,7 +298,7 @@ namespace Example
         public static T Find<T>(string name) where T : Component
         {
             string[] w = name.Split('#');
-            return EngineHost.Objects.Where(g => g.activeInHierarchy && (g.name == w[0] || PathOf(g.transform).EndsWith("/" + w[0])))
+            return EngineHost.Objects.Where(g => g.activeInHierarchy && ("/" + PathOf(g.transform)).EndsWith("/" + w[0]))
                 .Select(g => g.GetComponent<T>()).Where(c => c != null).ElementAtOrDefault(w.Length > 1 ? int.Parse(w[1]) - 1 : 0);
         }
 
@@ -324,6 +329,7 @@ namespace Example
                 On<Slider>(g) is Slider sl ? "slider " + sl.value : null,
                 On<Animator>(g) is Animator a && (a.state != null || a.bools.Count > 0) ? "animator " + a.state + string.Concat(a.bools.Select(kv => " " + kv.Key + "=" + kv.Value)) : null,
                 On<Button>(g) is Button b ? (b.interactable ? "[button]" : "[button disabled]") : null,
+                On<AudioSource>(g) is AudioSource au ? "audio volume " + au.volume + " played " + string.Join(",", au.played.Select(c => c.name)) : null,
             };
             Console.WriteLine("  " + PathOf(t) + (parts.Any(p => p != null) ? ": " + string.Join(" ", parts.Where(p => p != null)) : ""));
             foreach (Transform c in t) Show(c);

@@ -1058,6 +1058,7 @@ public class GamePlayController : MonoBehaviour
                             return;
                         }
                         var objOut2 = new SFSObject();
+                        QueueSupportItem.instance.SuportQueueLocal.Clear();
                         if (positionSupport== "Player1SP1")
                         {
                             QueueSupportItem.instance.SuportQueueLocal.Enqueue(1);
@@ -1276,6 +1277,8 @@ public class GamePlayController : MonoBehaviour
         Debug.Log("start Reset GAME");
         
         BgEndMatch.SetActive(false);
+        _localPlayer.SetActive(true);
+        _remotePlayer.SetActive(true);
         
         _localPlayer.GetComponentInChildren<PodController>().resetGame();
         _remotePlayer.GetComponentInChildren<PodController>().resetGame();
@@ -1334,8 +1337,6 @@ public class GamePlayController : MonoBehaviour
             }
         }
 
-        _localPlayer.SetActive(true);
-        _remotePlayer.SetActive(true);
     }
 
    

@@ -781,6 +781,7 @@ public class PodController : MonoBehaviour
             //reset vi tri ban
             this.transform.position = _Origin;
             _slowDown = 0;
+            _Rob = null;
             //Quay bi
             pobState = PobState.ROTATION;
 
