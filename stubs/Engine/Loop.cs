@@ -214,7 +214,7 @@ namespace UnityEngine
                 if (v == null && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject))
                 {
                     if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) continue;
-                    var asset = (Object)Activator.CreateInstance(t, true);
+                    var asset = t == typeof(Sprite) ? Sprite.Create(new Texture2D(1, 1) { name = f.Name }, new Rect(0, 0, 1, 1), Vector2.zero) : (Object)Activator.CreateInstance(t, true);
                     asset.name = f.Name;
                     v = asset;
                 }
