@@ -51,6 +51,7 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
+            if (type == typeof(RectTransform)) { MakeRect(); return transform; }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (rc.type == typeof(RectTransform)) MakeRect();
                 else if (GetComponent(rc.type) == null) AddComponent(rc.type);
