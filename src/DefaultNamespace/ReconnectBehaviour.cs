@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 namespace DefaultNamespace
@@ -9,7 +10,7 @@ namespace DefaultNamespace
             BasicSFSManager manager = BasicSFSManager.getInstance(gameObject);
             if (Application.internetReachability == NetworkReachability.NotReachable)
             {
-                listener.onNoInternet();
+                manager.StartCoroutine(noInternet(listener));
             }
             else if (manager.isOk())
             {
@@ -20,6 +21,13 @@ namespace DefaultNamespace
             {
                 manager.connect(listener.OnConnectSuccess, listener.OnLoginAgain, listener.OnError);
             }
+        }
+
+        // answers on the next frame, as a connection attempt would, after the caller has shown its loading
+        private IEnumerator noInternet(ConnectServerListener listener)
+        {
+            yield return null;
+            listener.onNoInternet();
         }
     }
 }
