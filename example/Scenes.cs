@@ -23,7 +23,7 @@ namespace Example
         static JObject seed;
         static AdsConfigServer ads;
 
-        public static SFSServer Start(string json = null)
+        public static void Start(string json = null)
         {
             Server?.Stop();
             EngineHost.Reset();
@@ -40,11 +40,10 @@ namespace Example
             PlayerPrefs.SetString(Constance.USER_SESSION, (string)me["session"]);
             RegisterAssets();
             EngineHost.SceneLoaded = name => Console.WriteLine("scene: " + name + (Build(name) ? "" : " (not part of this code)"));
-            return Server;
         }
 
         // what the login scene (not part of this code) does: connect, log in with the stored session, join the lobby
-        public static bool Login()
+        public static void Login()
         {
             var go = new GameObject("Login");
             BasicSFSManager m = BasicSFSManager.getInstance(go);
@@ -56,7 +55,6 @@ namespace Example
             for (int i = 0; i < 100 && result == 0; i++) EngineHost.Step();
             UnityEngine.Object.Destroy(go);
             if (result != 1) Console.WriteLine("login failed");
-            return result == 1;
         }
 
         public static void Load(string scene)

@@ -30,7 +30,7 @@ namespace UnityEngine
         }
 
         public static Object Load(string path) => assets.TryGetValue(path, out Object o) && o ? o : null;
-        public static T Load<T>(string path) where T : Object => Load(path) is T t ? t : (Load(path) as GameObject)?.GetComponent<T>();
+        public static T Load<T>(string path) where T : Object => Load(path) as T;
         public static T[] LoadAll<T>(string path) where T : Object =>
             assets.Where(a => a.Key.StartsWith(path.TrimEnd('/') + "/") && a.Value).Select(a => a.Value as T).Where(a => a != null).ToArray();
     }

@@ -15,11 +15,10 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1;
     }
 
-    public class YieldInstruction { }
-    public sealed class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public class AsyncOperation : YieldInstruction { public bool isDone { get; internal set; } public float progress => isDone ? 1 : 0; }
-    public sealed class Coroutine : YieldInstruction { internal MonoBehaviour owner; internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>(); internal object wait; internal double until; internal int frame; internal bool done; }
+    public sealed class WaitForSeconds { internal readonly float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
+    public sealed class WaitForEndOfFrame { }
+    public class AsyncOperation { public bool isDone { get; internal set; } public float progress => isDone ? 1 : 0; }
+    public sealed class Coroutine { internal MonoBehaviour owner; internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>(); internal object wait; internal double until; internal int frame; internal bool done; }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -54,9 +53,9 @@ namespace UnityEngine
             SceneManager.active = "";
         }
 
-        public static void Run(float seconds, float dt = 0.02f)
+        public static void Run(float seconds)
         {
-            for (int n = (int)Math.Ceiling(seconds / dt - 1e-4); n > 0; n--) Step(dt);
+            for (int n = (int)Math.Ceiling(seconds / 0.02f - 1e-4); n > 0; n--) Step();
         }
 
         public static void Step(float dt = 0.02f)
@@ -79,7 +78,7 @@ namespace UnityEngine
             Input.Clear();
         }
 
-        static List<MonoBehaviour> Live() => objects.ToList().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+        static List<MonoBehaviour> Live() => objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
 
         public static void Broadcast(string message, params object[] args)
         {
@@ -151,8 +150,6 @@ namespace UnityEngine
             if (co.wait is WaitForEndOfFrame) return endOfFrame;
             if (endOfFrame) return false;
             if (co.wait is WaitForSeconds) return Time.now >= co.until - 1e-6;
-            if (co.wait is Coroutine c) return c.done;
-            if (co.wait is AsyncOperation op) return op.isDone;
             return frame > co.frame;
         }
 
@@ -218,7 +215,7 @@ namespace UnityEngine
                     asset.name = f.Name;
                     v = asset;
                 }
-                if (v == null && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour))
+                if (v == null)
                 {
                     var go = new GameObject(f.Name);
                     go.transform.SetParent(script.transform, false);

@@ -11,19 +11,13 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        Color[] pixels;
-
         public Texture2D(int width, int height)
         {
             this.width = width;
             this.height = height;
         }
 
-        public void SetPixel(int x, int y, Color color)
-        {
-            pixels ??= new Color[width * height];
-            pixels[y * width + x] = color;
-        }
+        public void SetPixel(int x, int y, Color color) { }
 
         public void Apply() { }
     }
@@ -83,17 +77,12 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public float volume = 1;
-        public bool mute, isPlaying;
-        public int plays;
+        public bool mute;
         public readonly List<AudioClip> played = new List<AudioClip>();
 
-        public void Play()
-        {
-            plays++;
-            isPlaying = true;
-        }
+        public void Play() { }
 
-        public void Stop() { isPlaying = false; }
+        public void Stop() { }
 
         public void PlayOneShot(AudioClip clip) { played.Add(clip); }
     }

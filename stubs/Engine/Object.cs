@@ -20,8 +20,7 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name;
 
-        public static void Destroy(Object obj) => Destroy(obj, 0);
-        public static void Destroy(Object obj, float t) { if (obj) EngineHost.DestroyAt(obj, Time.now + t); }
+        public static void Destroy(Object obj, float t = 0) { if (obj) EngineHost.DestroyAt(obj, Time.now + t); }
 
         public static void DontDestroyOnLoad(Object obj)
         {
@@ -29,16 +28,13 @@ namespace UnityEngine
             if (g) g.transform.Root.gameObject.keep = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object => Clone(original, null, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Clone(original, null, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Clone(original, parent, position, rotation);
 
         static T Clone<T>(T original, Transform parent, Vector3? pos, Quaternion? rot) where T : Object
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
-            if (src == null) throw new NotSupportedException("Instantiate of " + original.GetType().Name);
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CopyTree(src, map);
             foreach (var pair in map)

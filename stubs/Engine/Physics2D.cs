@@ -7,20 +7,16 @@ namespace UnityEngine
 {
     public abstract class Collider2D : Behaviour
     {
-        internal abstract Vector2 Size { get; }
         internal bool Contains(Vector2 p, Vector2 half)
         {
-            Vector3 c = transform.position, s = transform.Lossy;
-            return Math.Abs(p.x - c.x) <= Math.Abs(Size.x * s.x) / 2 + half.x && Math.Abs(p.y - c.y) <= Math.Abs(Size.y * s.y) / 2 + half.y;
+            Vector3 c = transform.position;
+            Vector2 h = Half;
+            return Math.Abs(p.x - c.x) <= h.x + half.x && Math.Abs(p.y - c.y) <= h.y + half.y;
         }
-        internal Vector2 Half { get { Vector3 s = transform.Lossy; return new Vector2(Math.Abs(Size.x * s.x) / 2, Math.Abs(Size.y * s.y) / 2); } }
+        internal Vector2 Half { get { Vector3 s = transform.Lossy; return new Vector2(Math.Abs(s.x) / 2, Math.Abs(s.y) / 2); } }
     }
 
-    public class BoxCollider2D : Collider2D
-    {
-        public Vector2 size { get; set; } = new Vector2(1, 1);
-        internal override Vector2 Size => size;
-    }
+    public class BoxCollider2D : Collider2D { }
 
     public struct RaycastHit2D
     {

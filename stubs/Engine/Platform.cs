@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public enum KeyCode { None, Space, Escape }
     public enum LocationServiceStatus { Stopped, Initializing, Running, Failed }
-    public enum ScreenOrientation { Portrait = 1, LandscapeLeft = 3, Landscape = 3 }
+    public enum ScreenOrientation { Portrait, LandscapeLeft, Landscape }
     public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
     public enum DeviceType { Desktop }
     public enum OperatingSystemFamily { Other, MacOSX, Windows, Linux }
@@ -56,10 +56,10 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1920;
-        public static int height { get; set; } = 1080;
+        public static int width => 1920;
+        public static int height => 1080;
         public static Rect safeArea => new Rect(0, 0, width, height);
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+        public static ScreenOrientation orientation { get; set; }
         public static int sleepTimeout { get; set; }
     }
 
@@ -68,9 +68,8 @@ namespace UnityEngine
         public static bool quitCalled;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static bool isEditor => false;
-        public static int targetFrameRate { get; set; } = -1;
-        public static void Quit() => Quit(0);
-        public static void Quit(int exitCode) => quitCalled = true;
+        public static int targetFrameRate { get; set; }
+        public static void Quit(int exitCode = 0) => quitCalled = true;
     }
 
     public static class SystemInfo
@@ -92,5 +91,5 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum GraphicsDeviceType { Null = 4 }
+    public enum GraphicsDeviceType { Null }
 }

@@ -42,8 +42,7 @@ namespace UnityEngine
 
         public Transform parent { get => parentField; set => SetParent(value); }
 
-        public void SetParent(Transform p) => SetParent(p, true);
-        public void SetParent(Transform p, bool worldPositionStays)
+        public void SetParent(Transform p, bool worldPositionStays = true)
         {
             for (Transform t = p; t != null; t = t.parentField) if (t == this) return;
             Vector3 wp = position, ws = Lossy;

@@ -31,36 +31,18 @@ namespace UnityEngine.UI
         public Texture texture;
     }
 
-    public class Selectable : MonoBehaviour
+    public class Button : MonoBehaviour
     {
         public bool interactable = true;
+        public UnityEvent onClick = new UnityEvent();
     }
 
-    public class Button : Selectable
+    public class Toggle : MonoBehaviour
     {
-        public class ButtonClickedEvent : UnityEvent { }
-
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+        public bool isOn = true;
     }
 
-    public class Toggle : Selectable
-    {
-        public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
-        bool on = true;
-
-        public bool isOn
-        {
-            get { return on; }
-            set
-            {
-                if (on == value) return;
-                on = value;
-                onValueChanged.Invoke(on);
-            }
-        }
-    }
-
-    public class Slider : Selectable
+    public class Slider : MonoBehaviour
     {
         public float minValue, maxValue = 1;
         float current;
@@ -72,7 +54,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Dropdown : Selectable
+    public class Dropdown : MonoBehaviour
     {
         [System.Serializable]
         public class OptionData
@@ -120,7 +102,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : Selectable
+    public class InputField : MonoBehaviour
     {
         public string text = "";
     }

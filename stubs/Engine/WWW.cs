@@ -39,17 +39,15 @@ namespace UnityEngine
             }
         }
 
-        public bool isDone { get { return task.IsCompleted; } }
+        public override bool keepWaiting { get { return !task.IsCompleted; } }
 
-        public override bool keepWaiting { get { return !isDone; } }
-
-        public string error { get { return isDone ? failure : null; } }
+        public string error { get { return task.IsCompleted ? failure : null; } }
 
         public Texture2D texture
         {
             get
             {
-                if (tex == null && isDone && data != null) tex = Decode(data);
+                if (tex == null && task.IsCompleted && data != null) tex = Decode(data);
                 return tex;
             }
         }

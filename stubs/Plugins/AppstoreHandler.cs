@@ -1,12 +1,7 @@
 // Stand-in for the device's store-page opener plug-in and its Singleton base: records the app id asked for.
 public class Singleton<T> where T : new()
 {
-    static T instance;
-
-    public static T Instance
-    {
-        get { return instance ??= new T(); }
-    }
+    public static T Instance { get; } = new T();
 }
 
 public class AppstoreHandler : Singleton<AppstoreHandler>

@@ -8,11 +8,8 @@ namespace UnityEngine.UI.ProceduralImage
         public abstract Vector4 CalculateRadius(Rect imageRect);
     }
 
-    [AttributeUsage(AttributeTargets.Class)]
     public class ModifierIDAttribute : Attribute
     {
-        public readonly string name;
-
-        public ModifierIDAttribute(string name) { this.name = name; }
+        public ModifierIDAttribute(string name) { }
     }
 }

@@ -11,12 +11,12 @@ public class UniWebView : MonoBehaviour
 
     public RectTransform ReferenceRectTransform;
     public string url;
-    public bool shown, backButtonEnabled, spinnerWhileLoading;
+    public bool shown;
     bool finished;
 
-    public void SetBackButtonEnabled(bool enableBackButton) { backButtonEnabled = enableBackButton; }
+    public void SetBackButtonEnabled(bool enableBackButton) { }
 
-    public void SetShowSpinnerWhileLoading(bool show) { spinnerWhileLoading = show; }
+    public void SetShowSpinnerWhileLoading(bool show) { }
 
     public void Load(string url)
     {

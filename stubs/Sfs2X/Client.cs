@@ -29,7 +29,6 @@ namespace Sfs2X.Core
         public const string CONNECTION_RESUME = "connectionResume";
         public const string LOGIN = "login";
         public const string LOGIN_ERROR = "loginError";
-        public const string LOGOUT = "logout";
         public const string ROOM_JOIN = "roomJoin";
         public const string ROOM_JOIN_ERROR = "roomJoinError";
         public const string USER_ENTER_ROOM = "userEnterRoom";
@@ -84,12 +83,9 @@ namespace Sfs2X
 
         public void ProcessEvents()
         {
-            int n;
-            lock (events) n = events.Count;
-            for (; n > 0; n--)
+            for (int n = events.Count; n > 0 && events.Count > 0; n--)
             {
-                BaseEvent e;
-                lock (events) { if (events.Count == 0) return; e = events.Dequeue(); }
+                BaseEvent e = events.Dequeue();
                 listeners.GetValueOrDefault(e.Type)?.Invoke(e);
             }
         }
@@ -105,7 +101,7 @@ namespace Sfs2X
             var p = new Hashtable();
             for (int i = 0; i < kv.Length; i += 2)
                 p[kv[i]] = kv[i + 1] switch { SFSServer.SUser u => U(u), SFSServer.SRoom r => R(r), var v => v };
-            lock (events) events.Enqueue(new BaseEvent(type, p));
+            events.Enqueue(new BaseEvent(type, p));
         }
     }
 }

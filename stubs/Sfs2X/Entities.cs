@@ -44,7 +44,6 @@ namespace Sfs2X.Entities.Managers
         internal SFSRoomManager(SmartFox sfs) { this.sfs = sfs; }
 
         public Room GetRoomByName(string name) => sfs.R(sfs.me?.Rooms.Find(r => r.Name == name));
-        public bool ContainsRoom(object idOrName) =>
-            sfs.me != null && sfs.me.Rooms.Exists(r => idOrName.Equals(r.Id) || idOrName.Equals(r.Name));
+        public bool ContainsRoom(int id) => sfs.me != null && sfs.me.Rooms.Exists(r => r.Id == id);
     }
 }

@@ -8,11 +8,11 @@ namespace Sfs2X.Requests
 
     public class LoginRequest : IRequest
     {
-        internal readonly string userName, password, zoneName;
+        internal readonly string userName, zoneName;
 
-        public LoginRequest(string userName, string password = "", string zoneName = null)
+        public LoginRequest(string userName, string password, string zoneName)
         {
-            this.userName = userName; this.password = password; this.zoneName = zoneName;
+            this.userName = userName; this.zoneName = zoneName;
         }
 
         public override string ToString() => "LoginRequest zone=" + zoneName;
@@ -20,15 +20,15 @@ namespace Sfs2X.Requests
 
     public class JoinRoomRequest : IRequest
     {
-        internal readonly object id;
-        public JoinRoomRequest(object id) { this.id = id; }
-        public override string ToString() => "JoinRoomRequest " + id;
+        internal readonly string name;
+        public JoinRoomRequest(string name) { this.name = name; }
+        public override string ToString() => "JoinRoomRequest " + name;
     }
 
     public class LeaveRoomRequest : IRequest
     {
         internal readonly Room room;
-        public LeaveRoomRequest(Room room = null) { this.room = room; }
+        public LeaveRoomRequest(Room room) { this.room = room; }
         public override string ToString() => "LeaveRoomRequest " + room?.Name;
     }
 
@@ -43,7 +43,7 @@ namespace Sfs2X.Requests
         internal readonly ISFSObject parameters;
         internal readonly Room room;
 
-        public ExtensionRequest(string extCmd, ISFSObject parameters, Room room = null)
+        public ExtensionRequest(string extCmd, ISFSObject parameters, Room room)
         {
             cmd = extCmd; this.parameters = parameters; this.room = room;
         }

@@ -13,7 +13,7 @@ namespace Sfs2X.Server
 {
     public class SFSServer
     {
-        public record Request(string User, string Cmd, string Params, string Room);
+        public record Request(string Cmd, string Params, string Room);
 
         internal class SUser
         {
@@ -36,29 +36,28 @@ namespace Sfs2X.Server
         readonly Dictionary<string, SRoom> rooms = new Dictionary<string, SRoom>();
         readonly List<SmartFox> clients = new List<SmartFox>();
         readonly string key;
+        string zone;
         int lastId;
 
-        public SFSServer(string host = "127.0.0.1", int port = 9933) { key = host + ":" + port; }
+        public SFSServer(string host, int port) { key = host + ":" + port; }
 
-        public string Zone { get; set; }
         public List<Request> Requests { get; } = new List<Request>();
         public Action<string> Log;
-        public Action<Request> OnRequest;
 
-        public void Start() { lock (running) running.Add(key, this); }
+        public void Start() => running.Add(key, this);
 
         public void Stop()
         {
-            lock (running) if (running.GetValueOrDefault(key) == this) running.Remove(key);
+            if (running.GetValueOrDefault(key) == this) running.Remove(key);
             foreach (var c in clients.ToList()) Disconnect(c, "unknown");
         }
 
-        public static SFSServer Find(string host, int port) { lock (running) return running.GetValueOrDefault(host + ":" + port); }
+        public static SFSServer Find(string host, int port) => running.GetValueOrDefault(host + ":" + port);
 
         public void LoadJson(string json)
         {
             var j = (JObject)SFSObject.Parse(json);
-            Zone = (string)j["zone"] ?? Zone;
+            zone = (string)j["zone"];
             foreach (var u in j["users"] ?? new JArray())
             {
                 var su = UserOf((string)u["name"], true);
@@ -72,9 +71,6 @@ namespace Sfs2X.Server
                 foreach (var n in r["users"] ?? new JArray()) Join(sr, UserOf((string)n, true));
             }
         }
-
-        public void AddRoom(string name) => RoomOf(name, true);
-        public void AddUser(string name, string session = null) => UserOf(name, true).Session = session;
 
         public void SetRoomVariable(string room, string name, object value)
         {
@@ -93,9 +89,8 @@ namespace Sfs2X.Server
                 Send(o, SFSEvent.USER_VARIABLES_UPDATE, "user", u, "changedVars", new List<string> { name });
         }
 
-        public void SendExtension(string user, string cmd, string json, string room = null) =>
-            Send(UserOf(user), SFSEvent.EXTENSION_RESPONSE, "cmd", cmd, "params", SFSObject.NewFromJsonData(json ?? "{}"),
-                "room", room == null ? null : RoomOf(room));
+        public void SendExtension(string user, string cmd, string json) =>
+            Send(UserOf(user), SFSEvent.EXTENSION_RESPONSE, "cmd", cmd, "params", SFSObject.NewFromJsonData(json ?? "{}"));
 
         public void PutInRoom(string roomName, params string[] names)
         {
@@ -137,26 +132,21 @@ namespace Sfs2X.Server
             else if (me == null) Log?.Invoke("not logged in: request ignored");
             else if (req is JoinRoomRequest j)
             {
-                var r = j.id is int id ? rooms.Values.FirstOrDefault(x => x.Id == id) : rooms.GetValueOrDefault(j.id?.ToString() ?? "");
-                if (r == null) c.Fire(SFSEvent.ROOM_JOIN_ERROR, "errorMessage", "Room not found: " + j.id, "errorCode", (short)19);
+                var r = rooms.GetValueOrDefault(j.name);
+                if (r == null) c.Fire(SFSEvent.ROOM_JOIN_ERROR, "errorMessage", "Room not found: " + j.name, "errorCode", (short)19);
                 else if (r.Users.Contains(me)) c.Fire(SFSEvent.ROOM_JOIN_ERROR, "errorMessage", "Already joined in " + r.Name, "errorCode", (short)21);
                 else Join(r, me);
             }
             else if (req is LeaveRoomRequest l)
             {
-                var r = l.room?.r ?? me.Rooms.LastOrDefault();
+                var r = l.room?.r;
                 if (r != null && r.Users.Contains(me)) Leave(me, r, true);
             }
-            else if (req is LogoutRequest)
-            {
-                Logout(me);
-                c.Fire(SFSEvent.LOGOUT);
-            }
+            else if (req is LogoutRequest) Logout(me);
             else if (req is ExtensionRequest x)
             {
-                var q = new Request(me.Name, x.cmd, x.parameters?.ToJson() ?? "{}", x.room?.Name);
+                var q = new Request(x.cmd, x.parameters?.ToJson() ?? "{}", x.room?.Name);
                 Requests.Add(q);
-                OnRequest?.Invoke(q);
             }
             else if (req is ObjectMessageRequest o && me.Rooms.Count > 0) ObjectMessage(me, me.Rooms.Last(), o.obj);
             else if (req is PublicMessageRequest p && me.Rooms.Count > 0) PublicMessage(me, me.Rooms.Last(), p.message);
@@ -164,10 +154,9 @@ namespace Sfs2X.Server
 
         void Login(SmartFox c, LoginRequest l)
         {
-            var u = users.Values.FirstOrDefault(x => !string.IsNullOrEmpty(x.Session) && x.Session == l.userName)
-                    ?? users.Values.FirstOrDefault(x => !string.IsNullOrEmpty(x.Session) && x.Session == l.password);
+            var u = users.Values.FirstOrDefault(x => !string.IsNullOrEmpty(x.Session) && x.Session == l.userName);
             var (code, error) = c.me != null || u?.Client != null ? (6, "User already logged in")
-                : Zone != null && l.zoneName != null && l.zoneName != Zone ? (1, "Zone not found: " + l.zoneName)
+                : zone != null && l.zoneName != null && l.zoneName != zone ? (1, "Zone not found: " + l.zoneName)
                 : u == null ? (2, "Unknown session") : (0, null);
             if (error != null)
             {
