@@ -31,7 +31,6 @@ namespace Sfs2X.Entities
         public bool IsItMe => sfs.me == u;
         public UserVariable GetVariable(string name) => u.Vars.GetValueOrDefault(name);
         public bool IsJoinedInRoom(Room room) => room != null && u.Rooms.Contains(room.r);
-        public override string ToString() => "[User: " + Name + ", isMe: " + IsItMe + "]";
     }
 }
 
