@@ -138,7 +138,7 @@ namespace Example
             float[] xs = { -7, -6, 6, 7 };
             for (int i = 0; i < 4; i++) Root(slots[i], slots[i].Substring(0, 9), new Vector3(xs[i], 4.5f, 0)).AddComponent<BoxCollider2D>();
             Add<QueueSupportItem>("QueueSupportItem");
-            if (!SoundController.instance) Add<SoundController>("SoundController", s => s.gameObject.AddComponent<AudioSource>());
+            Add<SoundController>("SoundController", s => s.gameObject.AddComponent<AudioSource>());
             Add<GamePlayController>("GamePlay", c =>
             {
                 c.gameObject.AddComponent<AudioSource>();

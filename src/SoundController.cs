@@ -40,6 +40,7 @@ public class SoundController : MonoBehaviour
         }
         if (instance!=null)
         {
+            instance.audioSource.volume = audioSource.volume;
             Destroy(gameObject);
             return;
         }

@@ -224,13 +224,16 @@ public class MatchEndTests
     [Theory]
     [InlineData(0, 1)]
     [InlineData(1, 0)]
-    public void SoundFxAndMusicPrefsSetTheVolumes(int soundFx, int music)
+    public void SoundFxAndMusicPrefsSetTheVolumesAtEachMatch(int soundFx, int music)
     {
         Scenes.Start();
         Scenes.Login();
-        PlayerPrefs.SetInt(Constance.SOUND_FX, soundFx);
-        PlayerPrefs.SetInt(Constance.MUSIC, music);
-        Scenes.Load("GamePlay");
-        Assert.Equal((soundFx, music), ((int)SoundController.instance.GetComponent<AudioSource>().volume, (int)GamePlayController.Instance.GetComponent<AudioSource>().volume));
+        foreach (var (fx, mus) in new[] { (soundFx, music), (music, soundFx) })
+        {
+            PlayerPrefs.SetInt(Constance.SOUND_FX, fx);
+            PlayerPrefs.SetInt(Constance.MUSIC, mus);
+            Scenes.Load("GamePlay");
+            Assert.Equal((fx, mus), ((int)SoundController.instance.GetComponent<AudioSource>().volume, (int)GamePlayController.Instance.GetComponent<AudioSource>().volume));
+        }
     }
 }
