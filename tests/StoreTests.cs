@@ -132,6 +132,23 @@ public class StoreTests
         Assert.Equal(("car_301", true), (car.img.sprite.name, car.active.activeSelf));
     }
 
+    [Fact]
+    public void DetailsOfAnItemWithoutIconShowNoIcon()
+    {
+        Scenes.Open("Home", Seed(j => Lobby(j, "ITEM_DATA")["data"][1]["icon"] = ""));
+        ItemStore[] items = All<ItemStore>("item(Clone)");
+        items[0].btnDetail.onClick.Invoke();
+        Assert.Equal("hat_101", Scenes.Find<Image>("store/detailIcon").sprite.name);
+        items[1].btnDetail.onClick.Invoke();
+        Assert.Null(Scenes.Find<Image>("store/detailIcon").sprite);
+
+        ItemPackage[] owned = All<ItemPackage>("package(Clone)");
+        owned[0].btnDetail.onClick.Invoke();
+        Assert.Equal("hat_101", Scenes.Find<Image>("package/detailIcon").sprite.name);
+        owned[1].btnDetail.onClick.Invoke();
+        Assert.Null(Scenes.Find<Image>("package/detailIcon").sprite);
+    }
+
     [Theory]
     [InlineData(29, "x")]
     [InlineData(30, "x_medium")]

@@ -73,10 +73,8 @@ namespace Utils.Home.Package
             var p = itemA.PackageItem;
             detailName.text = itemA.name;
             detailUse.text = (p.maxUse - p.usedCount) + "/" + p.maxUse;
-            if (!string.IsNullOrEmpty(itemA.icon) && itemA.icon != "0" && views.TryGetValue(p.itemDefineId, out var view))
-            {
-                detailIcon.sprite = WidgetUtils.getSpriteSticky(Constance.STORE_FOLDER, view.calculateIcon(itemA));
-            }
+            detailIcon.sprite = !string.IsNullOrEmpty(itemA.icon) && itemA.icon != "0" && views.TryGetValue(p.itemDefineId, out var view)
+                ? WidgetUtils.getSpriteSticky(Constance.STORE_FOLDER, view.calculateIcon(itemA)) : null;
             btnEquip.interactable = p.state == 0;
             btnRepair.interactable = p.usedCount > 0;
             btnEquip.onClick.RemoveAllListeners();

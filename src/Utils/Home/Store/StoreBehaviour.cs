@@ -96,10 +96,7 @@ namespace Utils.Home.Store
         {
             detailName.text = name;
             detailPrice.text = price;
-            if (!string.IsNullOrEmpty(icon) && icon != "0")
-            {
-                detailIcon.sprite = WidgetUtils.getSpriteSticky(Constance.STORE_FOLDER, icon);
-            }
+            detailIcon.sprite = !string.IsNullOrEmpty(icon) && icon != "0" ? WidgetUtils.getSpriteSticky(Constance.STORE_FOLDER, icon) : null;
             btnDetailBuy.onClick.RemoveAllListeners();
             btnDetailBuy.onClick.AddListener(() =>
             {
