@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using DefaultNamespace;
 using Example;
 using Newtonsoft.Json.Linq;
@@ -287,11 +286,7 @@ public class HomeTests
         Assert.Equal(("Digger Two", "1250", "980"), (Text("otherPlayer"), Text("meScore"), Text("otherPlayerScore")));
         Assert.Equal(("VN", "US"), (Scenes.Find<Image>("meNational").sprite.name, Scenes.Find<Image>("otherPlayerNational").sprite.name));
         Image me = Scenes.Find<Image>("meAvatar");
-        for (int i = 0; i < 400 && me.sprite == null; i++)
-        {
-            Thread.Sleep(5);
-            EngineHost.Step(0.001f);
-        }
+        EngineHost.Run(0.5f);
         Assert.Equal((3, 2), (me.sprite.texture.width, me.sprite.texture.height));
         Assert.Null(Scenes.Find<Image>("otherPlayerAvatar").sprite);
         EngineHost.Run(4.5f);

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using DefaultNamespace;
 using Example;
 using Model.Items;
@@ -172,7 +171,7 @@ public class StoreTests
         Constance.Banners.Clear();
         Scenes.Open("Home", Seed(j => Lobby(j, "LOBBY_BANNER")["data"] = JArray.Parse(
             "[{id:61,urlImage:'" + png.Replace("\\", "/") + "',link:'http://127.0.0.1:9/a'},{id:62,urlImage:null,link:'http://127.0.0.1:9/b'},{id:63,urlImage:'http://127.0.0.1:9/x.png'}]")));
-        for (int i = 0; i < 200 && Banners().Any(b => b.texture?.name is null or "loadingSprite"); i++) { Thread.Sleep(10); EngineHost.Step(); }
+        EngineHost.Run(0.5f);
         RawImage[] shown = Banners();
         Assert.Equal((32, 16), (shown[0].texture.width, shown[0].texture.height));
         Assert.Equal(new[] { "errorSprite", "errorSprite" }, shown.Skip(1).Select(b => b.texture.name));

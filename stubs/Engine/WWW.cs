@@ -1,5 +1,6 @@
 // Stand-in for the engine's WWW download: reads an http(s) URL, a file:// URL or a local path on a background task.
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -10,6 +11,8 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient();
         readonly Task task;
+        readonly double started = Time.now;
+        readonly Stopwatch clock = Stopwatch.StartNew();
         byte[] data;
         string failure;
         Texture2D tex;
@@ -39,15 +42,25 @@ namespace UnityEngine
             }
         }
 
-        public override bool keepWaiting { get { return !task.IsCompleted; } }
+        // the host steps game time faster than real time: the download is given, in real time, the game time that has passed
+        bool done
+        {
+            get
+            {
+                double behind = Time.now - started - clock.Elapsed.TotalSeconds;
+                return task.IsCompleted || behind > 0 && task.Wait(TimeSpan.FromSeconds(behind));
+            }
+        }
 
-        public string error { get { return task.IsCompleted ? failure : null; } }
+        public override bool keepWaiting { get { return !done; } }
+
+        public string error { get { return done ? failure : null; } }
 
         public Texture2D texture
         {
             get
             {
-                if (tex == null && task.IsCompleted && data != null) tex = Decode(data);
+                if (tex == null && done && data != null) tex = Decode(data);
                 return tex;
             }
         }
