@@ -275,7 +275,7 @@ namespace Example
             foreach (string n in new[] { "ItemCollisionEF", "Effect/ConfettiBlastRainbow", "Effect/AnchorLightEffect", "Effect/DiamondGreenEffect", "Effect/GoldEffect",
                          "Effect/Gold2Effect", "Effect/RubyEffect", "CircleAE", "Boom", "Boom2", "Boom_bang", "stop" })
                 Prefab(n, "Effects/" + n);
-            foreach (string n in new[] { "AvaDefault", "MatchStateWin", "MatchStateLost", "MatchResulWin", "MatchResultLost", "MatchResultTie",
+            foreach (string n in new[] { "AvaDefault", "MatchStateWin", "MatchStateLost", "MatchStateTie", "MatchResulWin", "MatchResultLost", "MatchResultTie",
                          "Hat/Hat_default", "Car/Car_default", "Car/G1", "Car/G2", "Car/G3" })
                 Art(n);
             foreach (string c in Values("$..USER_PROFILE.countryCode")) Art("National/" + c);

@@ -49,6 +49,14 @@ public class EmojiController : MonoBehaviour
 
     }
 
+    void OnDestroy()
+    {
+        if (sfs != null)
+        {
+            sfs.RemoveEventListener(SFSEvent.PUBLIC_MESSAGE, OnPublicMessage);
+        }
+    }
+
     // Update is called once per frame
     void Update()
     {

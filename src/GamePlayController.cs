@@ -239,12 +239,12 @@ public class GamePlayController : MonoBehaviour
                 player1carstate.GetComponent<SpriteRenderer>().sprite =
                     Resources.Load<Sprite>("Sprites/Car/G1");
             }
-            else if (PlayerDatas[Player1User.Name].totalPoint > 100 && PlayerDatas[Player1User.Name].totalPoint < 200)
+            else if (PlayerDatas[Player1User.Name].totalPoint >= 100 && PlayerDatas[Player1User.Name].totalPoint < 200)
             {
                 player1carstate.GetComponent<SpriteRenderer>().sprite =
                     Resources.Load<Sprite>("Sprites/Car/G2");
             }
-            else if (PlayerDatas[Player1User.Name].totalPoint > 200)
+            else if (PlayerDatas[Player1User.Name].totalPoint >= 200)
             {
                 player1carstate.GetComponent<SpriteRenderer>().sprite =
                     Resources.Load<Sprite>("Sprites/Car/G3");
@@ -255,12 +255,12 @@ public class GamePlayController : MonoBehaviour
                 player2carstate.GetComponent<SpriteRenderer>().sprite =
                     Resources.Load<Sprite>("Sprites/Car/G1");
             }
-            else if (PlayerDatas[Player2User.Name].totalPoint > 100 && PlayerDatas[Player2User.Name].totalPoint < 200)
+            else if (PlayerDatas[Player2User.Name].totalPoint >= 100 && PlayerDatas[Player2User.Name].totalPoint < 200)
             {
                 player2carstate.GetComponent<SpriteRenderer>().sprite =
                     Resources.Load<Sprite>("Sprites/Car/G2"); 
             }             
-            else if (PlayerDatas[Player2User.Name].totalPoint > 200)
+            else if (PlayerDatas[Player2User.Name].totalPoint >= 200)
             {
                 player2carstate.GetComponent<SpriteRenderer>().sprite =
                     Resources.Load<Sprite>("Sprites/Car/G3");
@@ -319,10 +319,15 @@ public class GamePlayController : MonoBehaviour
                         MatchStateP1.sprite = Resources.Load<Sprite>("Sprites/MatchStateWin");
                         MatchStateP2.sprite = Resources.Load<Sprite>("Sprites/MatchStateLost");
                     }
-                    else
+                    else if (PlayerDatas[Player1User.Name].matchScore < PlayerDatas[Player2User.Name].matchScore)
                     {
                         MatchStateP1.sprite = Resources.Load<Sprite>("Sprites/MatchStateLost");
                         MatchStateP2.sprite = Resources.Load<Sprite>("Sprites/MatchStateWin");
+                    }
+                    else
+                    {
+                        MatchStateP1.sprite = Resources.Load<Sprite>("Sprites/MatchStateTie");
+                        MatchStateP2.sprite = Resources.Load<Sprite>("Sprites/MatchStateTie");
                     }
 
                     if (PlayerDatas[Player1User.Name].lastRoundResult == 1)
@@ -1228,6 +1233,7 @@ public class GamePlayController : MonoBehaviour
         var items = map.getList();
         var mapPrefab = Resources.Load("Prefabs/Map_" + map.getId()) as GameObject;
         background.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Sprites/Background/Background_" + map.getId());
+        Destroy(mapGenertate);
         mapGenertate = Instantiate(mapPrefab, new Vector2(0, 0), Quaternion.identity);
         foreach (var item in items)
         {

@@ -113,12 +113,12 @@ public class MatchEndTests
     }
 
     [Fact]
-    public void MatchEndShowsOnceAndAnEvenMatchScoreMarksMeLost()
+    public void MatchEndShowsOnceAndAnEvenMatchScoreMarksATie()
     {
         GamePlayController game = Play();
         RoomVar("MATCH_USER_DATA", Scores.Replace("\"matchScore\":2", "\"matchScore\":1").Replace("\"lastRoundResult\":1", "\"lastRoundResult\":0"));
         RoomVar("MATCH_STATE", "{\"roomState\":7}");
-        Assert.Equal(("1", "MatchStateLost", "MatchStateWin", "MatchResultTie"), (game.Player1Win.text, game.MatchStateP1.sprite.name, game.MatchStateP2.sprite.name, game.WINLOSTIMAGE.sprite.name));
+        Assert.Equal(("1", "MatchStateTie", "MatchStateTie", "MatchResultTie"), (game.Player1Win.text, game.MatchStateP1.sprite.name, game.MatchStateP2.sprite.name, game.WINLOSTIMAGE.sprite.name));
         RoomVar("MATCH_USER_DATA", Scores);
         RoomVar("MATCH_STATE", "{\"roomState\":7}");
         Assert.Equal(("1", "MatchResultTie"), (game.Player1Win.text, game.WINLOSTIMAGE.sprite.name));
@@ -206,6 +206,12 @@ public class MatchEndTests
         Scenes.Server.SendPublicMessage(Scenes.Opponent, Scenes.Match, "Emoji_Sad");
         EngineHost.Run(0.1f);
         Assert.Equal((mineOver, theirsOver), (Named("emojiHappy(Clone)").Single().transform.position, Named("emojiSad(Clone)").Single().transform.position));
+
+        Object.Destroy(emoji);
+        EngineHost.Step();
+        Scenes.Server.SendPublicMessage(Scenes.Opponent, Scenes.Match, "Emoji_Angry");
+        EngineHost.Run(0.1f);
+        Assert.Empty(Named("emojiAngry(Clone)"));
     }
 
     [Fact]

@@ -103,6 +103,7 @@ namespace UnityEngine
             bool should = !destroyed && gameObject.activeInHierarchy && enabled;
             if (should != mbOn) { mbOn = should; EngineHost.Send(this, should ? "OnEnable" : "OnDisable"); }
             if (!live) EngineHost.StopCoroutines(this);
+            if (destroyed && mbAwake) { mbAwake = false; EngineHost.Send(this, "OnDestroy"); }
         }
 
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);

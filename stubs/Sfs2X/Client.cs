@@ -79,6 +79,9 @@ namespace Sfs2X
         public void AddEventListener(string type, EventListenerDelegate listener) =>
             listeners[type] = listeners.GetValueOrDefault(type) + listener;
 
+        public void RemoveEventListener(string type, EventListenerDelegate listener) =>
+            listeners[type] = listeners.GetValueOrDefault(type) - listener;
+
         public void RemoveAllEventListeners() => listeners.Clear();
 
         public void ProcessEvents()
