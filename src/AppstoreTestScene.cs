@@ -17,7 +17,7 @@ public class AppstoreTestScene : MonoBehaviour
         {
             if (!Application.isEditor)
             {
-                Singleton<AppstoreHandler>.Instance.openAppInStore(m_appID_Android);
+                Singleton<AppstoreHandler>.Instance.openAppInStore(Application.platform == RuntimePlatform.IPhonePlayer ? m_appID_IOS : m_appID_Android);
             } else
             {
                 Debug.Log("AppstoreTestScene:: Cannot view app in Editor.");

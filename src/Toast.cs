@@ -59,7 +59,7 @@ public class Toast : MonoBehaviour
             b = 0f;
         }
 
-        Color currentColor = Color.clear;
+        Color currentColor = targetText.color;
         float counter = 0f;
 
         while (counter < duration)

@@ -74,6 +74,17 @@ public class ComponentTests
     }
 
     [Fact]
+    public void AdsServerErrorStatusStartsNoAdsAndRaisesNothing()
+    {
+        Scenes.Start();
+        using var server = new AdsConfigServer("{}", 500);
+        string log = Log(() => Ads(server.Url));
+        Assert.NotNull(server.Headers);
+        Assert.DoesNotContain("Error", log);
+        Assert.Null(GoogleMobileAdsScript.instance.admob);
+    }
+
+    [Fact]
     public void ToastFadesInStaysFadesOutThenPluginToastAndStorePage()
     {
         Scenes.Start();
@@ -83,6 +94,7 @@ public class ComponentTests
         Assert.Equal("Hello", txt.text);
         Assert.True(txt.enabled);
         Assert.InRange(txt.color.a, 0.1f, 0.9f);
+        Assert.Equal((1f, 0f, 0f), (txt.color.r, txt.color.g, txt.color.b));
         EngineHost.Run(1.5f);
         Assert.Equal(1f, txt.color.a);
         EngineHost.Run(0.9f);
@@ -98,6 +110,9 @@ public class ComponentTests
         Assert.Null(AppstoreHandler.lastOpened);
         store.OnButtonClick("ViewApp");
         Assert.Equal(store.m_appID_Android, AppstoreHandler.lastOpened);
+        Application.platform = RuntimePlatform.IPhonePlayer;
+        store.OnButtonClick("ViewApp");
+        Assert.Equal(store.m_appID_IOS, AppstoreHandler.lastOpened);
     }
 
     [Theory]

@@ -49,7 +49,7 @@ namespace UnityEngine
             frame = 0; pendingScene = null; pendingOp = null; SceneLoaded = null;
             Time.now = 0; Time.deltaTime = 0; Time.timeScale = 1;
             PlayerPrefs.DeleteAll(); Resources.assets.Clear(); Input.Clear(); Input.location = new LocationService(); Physics2D.touching.Clear();
-            Application.quitCalled = false; Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Application.quitCalled = false; Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; Application.platform = RuntimePlatform.Android;
             SceneManager.active = "";
         }
 

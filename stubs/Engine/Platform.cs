@@ -11,6 +11,7 @@ namespace UnityEngine
     public enum ScreenOrientation { Portrait, LandscapeLeft, Landscape }
     public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
     public enum DeviceType { Desktop }
+    public enum RuntimePlatform { Android, IPhonePlayer }
     public enum OperatingSystemFamily { Other, MacOSX, Windows, Linux }
 
     public static class Input
@@ -68,6 +69,7 @@ namespace UnityEngine
         public static bool quitCalled;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static bool isEditor => false;
+        public static RuntimePlatform platform { get; set; }
         public static int targetFrameRate { get; set; }
         public static void Quit(int exitCode = 0) => quitCalled = true;
     }

@@ -10,12 +10,14 @@ public class AdsConfigServer : IDisposable
 {
     readonly HttpListener listener = new HttpListener();
     readonly byte[] body;
+    readonly int status;
     public string Url { get; }
     public NameValueCollection Headers { get; private set; }
 
-    public AdsConfigServer(string json)
+    public AdsConfigServer(string json, int status = 200)
     {
         body = Encoding.UTF8.GetBytes(json);
+        this.status = status;
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -34,6 +36,7 @@ public class AdsConfigServer : IDisposable
             try { ctx = await listener.GetContextAsync(); }
             catch (Exception) { return; }
             Headers = new NameValueCollection(ctx.Request.Headers);
+            ctx.Response.StatusCode = status;
             ctx.Response.ContentType = "application/json";
             ctx.Response.ContentLength64 = body.Length;
             ctx.Response.OutputStream.Write(body, 0, body.Length);

@@ -69,10 +69,19 @@ namespace Utils.Common
             request.UserAgent = "Android";
             request.Accept = "application/json";
 
-            response = (HttpWebResponse)request.GetResponse();
+            try
+            {
+                response = (HttpWebResponse)request.GetResponse();
+            }
+            catch (WebException)
+            {
+                response = null;
+            }
             if (response != null)
             {
-                string data = new StreamReader(response.GetResponseStream()).ReadToEnd();
+                using var reader = new StreamReader(response.GetResponseStream());
+                string data = reader.ReadToEnd();
+                response.Close();
 
                 validateData(data);
             }
