@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
 using DefaultNamespace;
@@ -148,6 +149,23 @@ public class StoreTests
         Assert.Null(Scenes.Find<Image>("package/detailIcon").sprite);
     }
 
+    [Fact]
+    public void RefilledCategoriesKeepTheGivenListAndHideLeftoverEntries()
+    {
+        Scenes.Open("Home");
+        var view = All<CategoriesPackageItem>("categoryView(Clone)")[0];
+        var items = new[] { "A", "B" }.Select(n => new ItemS { name = n, icon = "0", PackageItem = new PackageItem() }).ToList();
+        view.initItem(items, null);
+        view.initItem(items, null);
+        Assert.Equal(new[] { "A", "B" }, view.content.GetComponentsInChildren<ItemPackage>().Select(i => i.tvName.text));
+        view.initItem(items.Take(1).ToList(), null);
+        Assert.Equal(new[] { "A" }, view.content.GetComponentsInChildren<ItemPackage>().Select(i => i.tvName.text));
+
+        var gold = Scenes.Find<CategoriesGold>("categoriesGold");
+        gold.initItem(gold.data.Take(1).ToList(), "Gold", gold._listener);
+        Assert.Single(All<ItemGold>("itemsView(Clone)"));
+    }
+
     [Theory]
     [InlineData(29, "x")]
     [InlineData(30, "x_medium")]
@@ -192,6 +210,12 @@ public class StoreTests
         EngineHost.Step();
         Assert.Empty(All<UniWebView>("UniWebView"));
         Assert.Equal(("HideWebview", false), (web.webAnim.state, web.isShow));
+
+        IEnumerator download = WidgetUtils.GetUrlTexture(png, null);
+        download.MoveNext();
+        EngineHost.Run(0.5f);
+        Assert.True(download.MoveNext());
+        Assert.Equal(32, ((Texture2D)download.Current).width);
     }
 
     [Fact]

@@ -99,6 +99,7 @@ namespace DefaultNamespace
 
                         if (_dicItemStore.TryGetValue(i, out var io))
                         {
+                            io.gameObject.SetActive(true);
                             foreach (var itemS in this.storeItems)
                             {
                                 if (itemA.id == itemS.itemsId)
@@ -147,6 +148,11 @@ namespace DefaultNamespace
                             _dicItemStore[i] = it;
                         }
                     }
+                }
+
+                for (var i = items.Count; i < _dicItemStore.Count; i++)
+                {
+                    _dicItemStore[i].gameObject.SetActive(false);
                 }
         }
     }

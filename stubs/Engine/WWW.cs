@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient client = new HttpClient();
         readonly Task task;
@@ -64,6 +64,8 @@ namespace UnityEngine
                 return tex;
             }
         }
+
+        public void Dispose() { data = null; }
 
         static Texture2D Decode(byte[] b)
         {

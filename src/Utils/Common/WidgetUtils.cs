@@ -25,7 +25,7 @@ namespace Utils.Common
             else
             {
                 image.sprite = loading;
-                WWW www = new WWW(url);
+                using WWW www = new WWW(url);
                 yield return www;
                 if (www.error != null)
                     image.sprite = error;
@@ -47,7 +47,7 @@ namespace Utils.Common
             {
                 image.sprite = loading;
                 image1.sprite = loading;
-				WWW www = new WWW(url);
+				using WWW www = new WWW(url);
                 yield return www;
                 if (www.error != null)
                 {
@@ -75,17 +75,17 @@ namespace Utils.Common
                 yield return null;
                 image.texture = error.texture;
                 banner.Texture = error.texture;
-                Constance.Banners.Add(banner.Id, banner);
+                Constance.Banners[banner.Id] = banner;
             }
             else
             {
                 image.texture = loading.texture;
-                WWW www = new WWW(banner.UrlImage);
+                using WWW www = new WWW(banner.UrlImage);
                 yield return www;
                 if (www.error == null)
                 {
                     banner.Texture = www.texture;
-                    Constance.Banners.Add(banner.Id, banner);
+                    Constance.Banners[banner.Id] = banner;
                 }
                 else
                 {
@@ -102,7 +102,8 @@ namespace Utils.Common
                 yield return error.texture;
             else
             {
-                var www = new WWW(url);
+                using var www = new WWW(url);
+                yield return www;
                 yield return (www.error != null) ? error.texture : www.texture;
             }
         }

@@ -27,7 +27,7 @@ namespace Utils.Home.Package
                 items.Clear();
             }
 
-            items = catPItems;
+            items = new List<ItemS>(catPItems);
             if (catPItems.Count > 0)
             {
                 for (int j = 0; j < items.Count; j++)
@@ -35,6 +35,7 @@ namespace Utils.Home.Package
                     ItemS itemA = items[j];
                     if (_dicItem.TryGetValue(j, out ItemPackage itemPackage))
                     {
+                        itemPackage.gameObject.SetActive(true);
                         itemPackage.transform.localScale = new Vector3(0, 0, 0);
                         itemPackage.tvName.text = itemA.name;
                         if (itemA.PackageItem.state > 0)
@@ -87,6 +88,11 @@ namespace Utils.Home.Package
 
                 _gridLayoutGroup.SetLayoutVertical();
 
+            }
+
+            for (int j = items.Count; j < _dicItem.Count; j++)
+            {
+                _dicItem[j].gameObject.SetActive(false);
             }
         }
 

@@ -34,6 +34,7 @@ namespace Utils.Home.Store.AppStore
                     AppStoreProduct itemS = data[j];
                     if (_dicItemStore.TryGetValue(j, out ItemGold itemGold))
                     {
+                        itemGold.gameObject.SetActive(true);
                         itemGold.setData(itemS.quantity + " Gold", itemS.price, 4, itemS.icon, itemS.quantity + "");
                         itemGold.btnDetail.onClick.RemoveAllListeners();
                         itemGold.btnDetail.onClick.AddListener(() =>
@@ -71,6 +72,11 @@ namespace Utils.Home.Store.AppStore
                         _dicItemStore[j] = item;
                     }
                 }
+            }
+
+            for (int j = data.Count; j < _dicItemStore.Count; j++)
+            {
+                _dicItemStore[j].gameObject.SetActive(false);
             }
         }
     }
