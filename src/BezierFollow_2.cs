@@ -50,9 +50,8 @@ public class BezierFollow_2 : MonoBehaviour
         while (tParam < 1)
         {
             // With speedModifier 2.5 the curve takes about 0.4 s. At 60 fps each frame adds about
-            // 0.042, and the last step can push tParam past 1, which places the object slightly
-            // beyond p3.
-            tParam += Time.deltaTime * speedModifier;
+            // 0.042; the last step is cut at 1, so the object ends on p3.
+            tParam = Mathf.Min(tParam + Time.deltaTime * speedModifier, 1);
 
             catPosition =Mathf.Pow(1-tParam,3)* p0 +3*Mathf.Pow(1-tParam,2)*tParam*p1
             +3*(1-tParam)*Mathf.Pow(tParam,2)*p2+Mathf.Pow(tParam,3)*p3;

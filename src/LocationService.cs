@@ -33,6 +33,8 @@ public class LocationService : MonoBehaviour
 
             print("Timed out");
 
+            Input.location.Stop();
+
             yield break;
 
             
@@ -43,6 +45,8 @@ public class LocationService : MonoBehaviour
         if (Input.location.status == LocationServiceStatus.Failed) {
 
             print("Unable to determine device location");
+
+            Input.location.Stop();
 
             yield break;
 

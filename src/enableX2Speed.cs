@@ -23,7 +23,7 @@ public class enableX2Speed : MonoBehaviour
     }
     public void reflact()
     {
-        transform.localScale = new Vector2(transform.localScale.x * -1, transform.localScale.y);
+        transform.localScale = new Vector3(transform.localScale.x * -1, transform.localScale.y, transform.localScale.z);
 
    
     }

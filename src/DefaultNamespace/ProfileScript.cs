@@ -135,9 +135,9 @@ namespace DefaultNamespace
                 initStatistic();
                 getUserWallet();
             }
-            catch (Exception )
+            catch (Exception e)
             {
-                
+                Debug.LogError(e);
             }
         }
 
