@@ -61,7 +61,7 @@ public class FilterScript : MonoBehaviour
     public void initNationalList()
     {
         List<Dropdown.OptionData> options = new List<Dropdown.OptionData>();
-        flags = Resources.LoadAll<Sprite>("Sprites/National");
+        flags = Resources.LoadAll<Sprite>(Constance.NATIONAL_FOLDER);
         foreach (Sprite sprite in flags)
         {
             string fileName = sprite.name.Replace(".png", "");

@@ -189,7 +189,7 @@ public class GamePlayController : MonoBehaviour
         if (getMatchState(sfs.LastJoinedRoom).getRoomState() == 2)
         {
             SFSObject objOut = new SFSObject();
-            sfs.Send(new ExtensionRequest("CMD_USER_READY", objOut, sfs.LastJoinedRoom));
+            sfs.Send(new ExtensionRequest(Constance.CMD_USER_READY, objOut, sfs.LastJoinedRoom));
         }
     }
     private void OnLeaveRoom(BaseEvent evt)
@@ -228,9 +228,9 @@ public class GamePlayController : MonoBehaviour
         Room room = (Room)e.Params["room"];
         var currUserName = sfs.MySelf.Name;
 
-        if (changedVars.Contains("MATCH_USER_DATA"))
+        if (changedVars.Contains(Constance.MATCH_USER_DATA))
         {
-            string playerstr = ((SFSObject)room.GetVariable("MATCH_USER_DATA").Value).ToJson();
+            string playerstr = ((SFSObject)room.GetVariable(Constance.MATCH_USER_DATA).Value).ToJson();
             PlayerDatas = JsonConvert.DeserializeObject<Dictionary<string, PlayerEntity>>(playerstr);
             var player1carstate = _localPlayer.transform.Find("PlayerSkin/Car_State").gameObject;
             var player2carstate = _remotePlayer.transform.Find("PlayerSkin/Car_State").gameObject;
@@ -271,9 +271,9 @@ public class GamePlayController : MonoBehaviour
 
 
 
-        if (changedVars.Contains("MATCH_STATE"))
+        if (changedVars.Contains(Constance.MATCH_STATE))
         {
-            var roomdatastr = ((SFSObject)room.GetVariable("MATCH_STATE").Value).ToJson();
+            var roomdatastr = ((SFSObject)room.GetVariable(Constance.MATCH_STATE).Value).ToJson();
 
             var matchdata = ObjUtils.objFromJson<GoldMinerState>(roomdatastr);
 
@@ -310,7 +310,7 @@ public class GamePlayController : MonoBehaviour
                     isEndgame = true;
                     EndGame();
                     ResultMatchPanel.SetActive(true);
-                    string pdstr = ((SFSObject)room.GetVariable("MATCH_USER_DATA").Value).ToJson();
+                    string pdstr = ((SFSObject)room.GetVariable(Constance.MATCH_USER_DATA).Value).ToJson();
                     PlayerDatas = JsonConvert.DeserializeObject<Dictionary<string, PlayerEntity>>(pdstr);
                     Player1Win.text = PlayerDatas[Player1User.Name].matchScore.ToString();
                     Player2Win.text = PlayerDatas[Player2User.Name].matchScore.ToString();
@@ -358,16 +358,16 @@ public class GamePlayController : MonoBehaviour
     public GoldMinerState getMatchState(Room room)
     {
         return ObjUtils.objFromJson<GoldMinerState>(
-            ((SFSObject)room.GetVariable("MATCH_STATE").Value).ToJson());
+            ((SFSObject)room.GetVariable(Constance.MATCH_STATE).Value).ToJson());
     }
     
     private void SpawnLocalPlayer()
     {
         RESP_PackageData baghien =
             ObjUtils.objFromJson<RESP_PackageData>(
-                ((SFSObject)Player1User.GetVariable("USER_CHEST_ITEM").Value).ToJson());
+                ((SFSObject)Player1User.GetVariable(Constance.USER_CHEST_ITEM).Value).ToJson());
 
-        Debug.Log(((SFSObject)sfs.RoomManager.GetRoomByName("LOBBY").GetVariable("ITEM_DATA").Value).ToJson());
+        Debug.Log(((SFSObject)sfs.RoomManager.GetRoomByName(Constance.LOBBY_ROOM).GetVariable(Constance.ITEM_DATA).Value).ToJson());
         Debug.Log(baghien);
         
         Sprite _playerHat = Resources.Load<Sprite>("Sprites/Hat/Hat_default");
@@ -474,7 +474,7 @@ public class GamePlayController : MonoBehaviour
     {
         RESP_PackageData baghien =
             ObjUtils.objFromJson<RESP_PackageData>(
-                ((SFSObject)Player2User.GetVariable("USER_CHEST_ITEM").Value).ToJson());
+                ((SFSObject)Player2User.GetVariable(Constance.USER_CHEST_ITEM).Value).ToJson());
         Debug.Log(baghien);
         
         Sprite _playerHat = Resources.Load<Sprite>("Sprites/Hat/Hat_default");
@@ -601,16 +601,16 @@ public class GamePlayController : MonoBehaviour
         {
             case "INIT_PLAYER":
                 break;
-            case "CMD_USER_READY":
+            case Constance.CMD_USER_READY:
                 Debug.Log("CMD_USER_READY= " + dataObj.ToJson());
                 break;
-            case "CMD_GOLDMINER_RENDER_MAP_DONE":
+            case Constance.CMD_GOLDMINER_RENDER_MAP_DONE:
                 var rendmap = dataObj.ToJson();
                 Debug.Log("CMD_RENMAP_DONE");
                 var message=ObjUtils.objFromJson<model.BaseModel.BaseResult>(rendmap);
                 var code = message.Code;
                 break;
-            case "CMD_GOLDMINER_GAME_REUSLT":
+            case Constance.CMD_GOLDMINER_GAME_REUSLT:
                 audioSource.Stop();
                 string results = dataObj.ToJson();
                 gameResultEntity = ObjUtils.objFromJson<GameResultEntity>(results);
@@ -666,7 +666,7 @@ public class GamePlayController : MonoBehaviour
                 }
 
                 break;
-            case "CMD_USER_INVITE_REPLAY":
+            case Constance.CMD_USER_INVITE_REPLAY:
                 if (!_isReadyAgain)
                 {
                     SoundController.instance.playOkeClip();
@@ -682,7 +682,7 @@ public class GamePlayController : MonoBehaviour
                 }
 
                 break;
-            case "CMD_GOLDMINER_SHOW_SUPPORT":
+            case Constance.CMD_GOLDMINER_SHOW_SUPPORT:
                 var itemstr = dataObj.ToJson();
                 Item item1 = JsonUtility.FromJson<Item>(itemstr);
                 var item =
@@ -720,7 +720,7 @@ public class GamePlayController : MonoBehaviour
                 }
 
                 break;
-            case "CMD_GOLDMINER_EARN_POINT":
+            case Constance.CMD_GOLDMINER_EARN_POINT:
                 PlayerPulledObjectResult ob = ObjUtils.objFromJson<PlayerPulledObjectResult>(dataObj.ToJson());
                 SoundController.instance.playAddScoreClip();
                 if (ob.getResultType() == 0)
@@ -859,7 +859,7 @@ public class GamePlayController : MonoBehaviour
                 }
 
                 break;
-            case "CMD_GOLDMINER_GEN_MAP_DONE":
+            case Constance.CMD_GOLDMINER_GEN_MAP_DONE:
                 Debug.Log("CMD_GOLDMINER_GEN_MAP_DONE");
                 waitingPanel.SetActive(false);
                 if (isFirstGame)
@@ -873,11 +873,11 @@ public class GamePlayController : MonoBehaviour
                     renderMap(sfs.LastJoinedRoom);
                 }
                 break;
-            case "CMD_BOT_PULL":
+            case Constance.CMD_BOT_PULL:
                 _remotePlayer.GetComponentInChildren<PodController>().setIsBot();
                 _remotePlayer.GetComponentInChildren<PodController>().ShootButtonClick();
                 break;
-            case "CMD_BOT_USE_SUPPORT":
+            case Constance.CMD_BOT_USE_SUPPORT:
                 var str = dataObj.ToJson();
                 Item itemAction = ObjUtils.objFromJson<Item>(str);
                 Debug.Log(itemAction.getSub_type());
@@ -888,7 +888,7 @@ public class GamePlayController : MonoBehaviour
                     ii.setKey(itemAction.getKey());
                     ii.setBotAction(true);
                     SFSObject objOut3 = SFSObject.NewFromJsonData(JsonUtility.ToJson(ii));
-                    sfs.Send(new ExtensionRequest("CMD_GOLDMINER_ACTION_USE_SUPPORT", objOut3, sfs.LastJoinedRoom));
+                    sfs.Send(new ExtensionRequest(Constance.CMD_GOLDMINER_ACTION_USE_SUPPORT, objOut3, sfs.LastJoinedRoom));
                     Destroy(listItem[itemAction.getId()].gameObject);
                     
                 }else if (itemAction.getSub_type() == 2)
@@ -897,7 +897,7 @@ public class GamePlayController : MonoBehaviour
                     ii.setKey(itemAction.getKey());
                     ii.setBotAction(true);
                     SFSObject objOut3 = SFSObject.NewFromJsonData(JsonUtility.ToJson(ii));
-                    sfs.Send(new ExtensionRequest("CMD_GOLDMINER_ACTION_USE_SUPPORT", objOut3, sfs.LastJoinedRoom));
+                    sfs.Send(new ExtensionRequest(Constance.CMD_GOLDMINER_ACTION_USE_SUPPORT, objOut3, sfs.LastJoinedRoom));
                     Destroy(listItem[itemAction.getId()].gameObject);
                 }
                 else if (itemAction.getSub_type() == 3)
@@ -910,7 +910,7 @@ public class GamePlayController : MonoBehaviour
                     ii.setKey(itemAction.getKey());
                     ii.setBotAction(true);
                     SFSObject objOut3 = SFSObject.NewFromJsonData(JsonUtility.ToJson(ii));
-                    sfs.Send(new ExtensionRequest("CMD_GOLDMINER_ACTION_USE_SUPPORT", objOut3, sfs.LastJoinedRoom));
+                    sfs.Send(new ExtensionRequest(Constance.CMD_GOLDMINER_ACTION_USE_SUPPORT, objOut3, sfs.LastJoinedRoom));
                     Destroy(Instantiate(Resources.Load("Prefabs/" + _BoomPrefab2Name) as GameObject,
                         _localPlayer.transform.position, Quaternion.identity), 0.3f);
                     Invoke("_InstantiateBoomBang2", 0.3f);
@@ -1078,7 +1078,7 @@ public class GamePlayController : MonoBehaviour
                         Item send = new Item();
                         send.setKey(temp.GetComponent<ItemScript>().itemInfor.getKey());
                         SFSObject objOut3 = SFSObject.NewFromJsonData(JsonUtility.ToJson(send));
-                        sfs.Send(new ExtensionRequest("CMD_GOLDMINER_ACTION_USE_SUPPORT", objOut3, sfs.LastJoinedRoom));
+                        sfs.Send(new ExtensionRequest(Constance.CMD_GOLDMINER_ACTION_USE_SUPPORT, objOut3, sfs.LastJoinedRoom));
                         objOut2.PutUtfString("THEFT_GOLD", positionSupport);
                         sendObjectMessage(objOut2);
                         Debug.Log("da gui "+send.getKey());
@@ -1218,7 +1218,7 @@ public class GamePlayController : MonoBehaviour
         {
             SoundController.instance.playOkeClip();
             SFSObject objOut2 = new SFSObject();
-            sfs.Send(new ExtensionRequest("CMD_USER_READY", objOut2, sfs.LastJoinedRoom));
+            sfs.Send(new ExtensionRequest(Constance.CMD_USER_READY, objOut2, sfs.LastJoinedRoom));
             _isReadyAgain = true;
             
         }
@@ -1228,7 +1228,7 @@ public class GamePlayController : MonoBehaviour
     {
         Debug.Log("Rendmap first");
         listItem.Clear();
-        var sfsObject = ((SFSObject)room.GetVariable("MAP_DATA").Value).ToJson();
+        var sfsObject = ((SFSObject)room.GetVariable(Constance.MAP_DATA).Value).ToJson();
         Map map = JsonUtility.FromJson<Map>(sfsObject);
         var items = map.getList();
         var mapPrefab = Resources.Load("Prefabs/Map_" + map.getId()) as GameObject;
@@ -1273,7 +1273,7 @@ public class GamePlayController : MonoBehaviour
         OnReadyText();
         //send done render map
         SFSObject objOut2 = new SFSObject();
-        sfs.Send(new ExtensionRequest("CMD_GOLDMINER_RENDER_MAP_DONE", objOut2, sfs.LastJoinedRoom));
+        sfs.Send(new ExtensionRequest(Constance.CMD_GOLDMINER_RENDER_MAP_DONE, objOut2, sfs.LastJoinedRoom));
         Debug.Log("Rendmap end");
     }
 
@@ -1475,7 +1475,7 @@ public class GamePlayController : MonoBehaviour
         sfs = basicSFSManager.getSFS();
         if (sfs == null) return false;
         Room currentRoom = sfs.LastJoinedRoom;
-        if (currentRoom == null || currentRoom.Name == "LOBBY" ||
+        if (currentRoom == null || currentRoom.Name == Constance.LOBBY_ROOM ||
             !sfs.MySelf.IsJoinedInRoom(currentRoom))
             return false;
         return true;

@@ -76,7 +76,7 @@ public partial class HomeBehaviourScript : MonoBehaviour,DefaultNamespace.StoreU
 
     public void getGeneralConfig()
     {
-        ISFSObject config = ((RoomVariable)Constance.GetRoomVariable(sfs, "GENERAL_CONFIG")).Value as SFSObject;
+        ISFSObject config = ((RoomVariable)Constance.GetRoomVariable(sfs, Constance.GENERAL_CONFIG)).Value as SFSObject;
         if (config != null)
         {
             string json = config.ToJson();
@@ -112,7 +112,7 @@ public partial class HomeBehaviourScript : MonoBehaviour,DefaultNamespace.StoreU
                 }
 
 
-                PlayerPrefs.SetFloat("TIME_KEEP_ALIVE", (float)generalConfig.keepAliveTime);
+                PlayerPrefs.SetFloat(Constance.TIME_KEEP_ALIVE, (float)generalConfig.keepAliveTime);
 
             }
         }
@@ -167,7 +167,7 @@ public partial class HomeBehaviourScript : MonoBehaviour,DefaultNamespace.StoreU
     public void initBanner()
     {
       
-        RoomVariable config = Constance.GetRoomVariable(sfs, "LOBBY_BANNER");
+        RoomVariable config = Constance.GetRoomVariable(sfs, Constance.LOBBY_BANNER);
         if (config == null)
             return;
         RESP_Banner banner = ObjUtils.objFromJson<RESP_Banner>(config.GetSFSObjectValue().ToJson());
@@ -202,13 +202,13 @@ public partial class HomeBehaviourScript : MonoBehaviour,DefaultNamespace.StoreU
         {
             for (int i = 0; i < changedVars.Count; i++)
             {
-                if (changedVars[i].Equals(Constance.VAR_USER_GAME_STATISTIC)||changedVars[i].Equals("USER_WALLET"))
+                if (changedVars[i].Equals(Constance.VAR_USER_GAME_STATISTIC)||changedVars[i].Equals(Constance.USER_WALLET))
                 {
                     profile.setProfile(avaId, Constance.getProfile(sfs),sfs);
 
                 }
 
-                if (changedVars[i].Equals("USER_CHEST_ITEM"))
+                if (changedVars[i].Equals(Constance.USER_CHEST_ITEM))
                 {
 
                     if (((User)evt.Params["user"]).IsItMe)
@@ -322,7 +322,7 @@ public partial class HomeBehaviourScript : MonoBehaviour,DefaultNamespace.StoreU
 
     public void onCancelButtonClick()
     {
-        sfs.Send(new ExtensionRequest("CMD_CANCEL_MATCH_GOLD_MINER", new SFSObject(), sfs.GetRoomByName(Constance.LOBBY_ROOM)));
+        sfs.Send(new ExtensionRequest(Constance.CMD_CANCEL_MATCH_GOLD_MINER, new SFSObject(), sfs.GetRoomByName(Constance.LOBBY_ROOM)));
     }
 
     public void onRetryButtonClick()

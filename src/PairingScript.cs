@@ -43,13 +43,13 @@ public class PairingScript : MonoBehaviour
         otherPlayerScore.text = "" + opPoint;
 
         if (!string.IsNullOrEmpty(opNationCode))
-            otherPlayerNational.sprite = WidgetUtils.getSpriteSticky("Sprites/National", opNationCode);
+            otherPlayerNational.sprite = WidgetUtils.getSpriteSticky(Constance.NATIONAL_FOLDER, opNationCode);
 
         if (!Ext.IsNullOrEmpty(opAvatarUrl) && !opAvatarUrl.Equals(""))
             StartCoroutine(WidgetUtils.LoadImageUrl(otherPlayerAvatar, opAvatarUrl));
 
         if (!string.IsNullOrEmpty(myNationCode))
-            meNational.sprite = WidgetUtils.getSpriteSticky("Sprites/National", myNationCode);
+            meNational.sprite = WidgetUtils.getSpriteSticky(Constance.NATIONAL_FOLDER, myNationCode);
 
         if (!Ext.IsNullOrEmpty(myAvatarUrl) && !myAvatarUrl.Equals(""))
             StartCoroutine(WidgetUtils.LoadImageUrl(meAvatar, myAvatarUrl));

@@ -8,6 +8,7 @@ using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Utils.Common;
 using Random = UnityEngine.Random;
 
 public class PodController : MonoBehaviour
@@ -850,7 +851,7 @@ public class PodController : MonoBehaviour
                 Sfs2X.Entities.Data.ISFSObject thebest = new Sfs2X.Entities.Data.SFSObject();
                 int id = _Rob.GetComponent<ItemScript>().itemInfor.getId();
                 int sub_type = _Rob.GetComponent<ItemScript>().itemInfor.getSub_type();
-                if (_Rob.GetComponent<ItemScript>().itemInfor.getType() == 2)
+                if (_Rob.GetComponent<ItemScript>().itemInfor.getType() == _supportType)
                 {
                     if (sub_type == _supportSubTypeBoom)
                     {
@@ -922,7 +923,7 @@ public class PodController : MonoBehaviour
                 int id = _Rob.GetComponent<ItemScript>().itemInfor.getId();
                 int sub_type = _Rob.GetComponent<ItemScript>().itemInfor.getSub_type();
 
-                if (_Rob.GetComponent<ItemScript>().itemInfor.getType() == 2)
+                if (_Rob.GetComponent<ItemScript>().itemInfor.getType() == _supportType)
                 {
                     if (sub_type == _supportSubTypeBoom)
                     {
@@ -1020,7 +1021,7 @@ public class PodController : MonoBehaviour
         Room currentRoom = sfs.LastJoinedRoom;
         if (currentRoom == null) return false;
 
-        if (currentRoom.Name == "LOBBY" || !sfs.MySelf.IsJoinedInRoom(currentRoom)) return false;
+        if (currentRoom.Name == Constance.LOBBY_ROOM || !sfs.MySelf.IsJoinedInRoom(currentRoom)) return false;
 
         return true;
     }

@@ -35,7 +35,7 @@ namespace DefaultNamespace
             tvPrice.text ="  " + price.ToString().formatMoneyString();
             if (icon != "0" &&!icon.IsNullOrEmpty())
             {
-                productImage.sprite = WidgetUtils.getSpriteSticky("Sprites/Store", icon);
+                productImage.sprite = WidgetUtils.getSpriteSticky(Constance.STORE_FOLDER, icon);
             }
             
             if (catType == 4)

@@ -130,7 +130,7 @@ namespace DefaultNamespace
 
                 if (!string.IsNullOrEmpty(getProfile.countryCode))
                     imgNation.sprite =
-                        WidgetUtils.getSpriteSticky("Sprites/National", getProfile.countryCode);
+                        WidgetUtils.getSpriteSticky(Constance.NATIONAL_FOLDER, getProfile.countryCode);
                 tvName.text = getProfile.Nickname;
                 initStatistic();
                 getUserWallet();
@@ -145,7 +145,7 @@ namespace DefaultNamespace
         {
             var me = _sfs.MySelf;
             if (me == null) return;
-            var userWallet = me.GetVariable("USER_WALLET");
+            var userWallet = me.GetVariable(Constance.USER_WALLET);
             if (userWallet == null) return;
             var objWallet = userWallet.GetSFSObjectValue().ToJson();
             var wallet = ObjUtils.objFromJson<UserWallet>(objWallet);

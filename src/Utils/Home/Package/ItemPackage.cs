@@ -12,7 +12,7 @@ namespace Utils.Home.Package
         public Button btnDetail;
         public void setIcon(string name)
         {
-            img.sprite = WidgetUtils.getSpriteSticky("Sprites/Store", name);
+            img.sprite = WidgetUtils.getSpriteSticky(Constance.STORE_FOLDER, name);
         }
     }
 }

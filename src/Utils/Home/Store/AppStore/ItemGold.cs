@@ -20,7 +20,7 @@ namespace Utils.Home.Store.AppStore
             tvPrice.text = price + "";
             if (icon != "0" && (!icon.IsNullOrEmpty()))
             {
-                productImage.sprite = WidgetUtils.getSpriteSticky("Sprites/Store", icon);
+                productImage.sprite = WidgetUtils.getSpriteSticky(Constance.STORE_FOLDER, icon);
             }
 
             this.quantity.text = Constance.formatMoneyString(quantity);
