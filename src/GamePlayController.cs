@@ -382,7 +382,7 @@ public class GamePlayController : MonoBehaviour
         {
             if (item.state == 1)
             {
-                float temp = (((float)item.maxUse - item.usedCount) / (float)item.maxUse) * 100;
+                float temp = (((float)item.maxUse - item.usedCount) / item.maxUse) * 100;
                 Debug.Log("ITEM: " + temp);
                 switch (item.itemDefineId)
                 {
@@ -490,7 +490,7 @@ public class GamePlayController : MonoBehaviour
             if (item.state == 1)
             {
                 Debug.Log("USERMAX: " + item.maxUse + " USED: " + item.usedCount);
-                float temp = (((float)item.maxUse - item.usedCount) / (float)item.maxUse) * 100;
+                float temp = (((float)item.maxUse - item.usedCount) / item.maxUse) * 100;
                 Debug.Log(temp);
                 switch (item.itemDefineId)
                 {

@@ -76,7 +76,7 @@ public partial class HomeBehaviourScript : MonoBehaviour,DefaultNamespace.StoreU
 
     public void getGeneralConfig()
     {
-        ISFSObject config = ((RoomVariable)Constance.GetRoomVariable(sfs, Constance.GENERAL_CONFIG)).Value as SFSObject;
+        ISFSObject config = Constance.GetRoomVariable(sfs, Constance.GENERAL_CONFIG).Value as SFSObject;
         if (config != null)
         {
             string json = config.ToJson();
@@ -112,7 +112,7 @@ public partial class HomeBehaviourScript : MonoBehaviour,DefaultNamespace.StoreU
                 }
 
 
-                PlayerPrefs.SetFloat(Constance.TIME_KEEP_ALIVE, (float)generalConfig.keepAliveTime);
+                PlayerPrefs.SetFloat(Constance.TIME_KEEP_ALIVE, generalConfig.keepAliveTime);
 
             }
         }

@@ -99,7 +99,7 @@ public class PodController : MonoBehaviour
             sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, OnExtensionResponse);
 
             //Get current canon position
-            _Origin = (Vector2)this.transform.position;
+            _Origin = this.transform.position;
         }
     }
 
