@@ -714,7 +714,7 @@ public class GamePlayController : MonoBehaviour
                 {
                     listItem.Add(item1.getId(), item);
                 }
-                catch (Exception e2)
+                catch (Exception)
                 {
                     Debug.Log("add loi");
                 }
@@ -739,8 +739,7 @@ public class GamePlayController : MonoBehaviour
                     Debug.Log(ob);
                     if (ob.getUserName().Equals(Player1User.Name))
                     {
-                        var vt = 0;
-                        vt = getVitriItemPlayer1();
+                        var vt = getVitriItemPlayer1();
                         if (ob.getResultType() == 1)
                         {
                             GameObject x2Object = Instantiate(Resources.Load("Prefabs/support_pull") as GameObject, new Vector2(0, 0),
@@ -800,8 +799,7 @@ public class GamePlayController : MonoBehaviour
                     }
                     else
                     {
-                        var vt1 = 0;
-                        vt1 = getVitriItemPlayer2();
+                        var vt1 = getVitriItemPlayer2();
 
                         if (ob.getResultType() == 1)
                         {
@@ -1238,18 +1236,16 @@ public class GamePlayController : MonoBehaviour
         foreach (var item in items)
         {
             var names = item.getName();
-            var ids = item.getId();
             var positions = item.getPosition();
-            var masss = item.getMass();
             var ob = Instantiate(Resources.Load("Prefabs/" + names) as GameObject, new Vector2(0, 0),
                 Quaternion.identity);
-            ob.GetComponent<ItemScript>().itemInfor.setId(ids);
+            ob.GetComponent<ItemScript>().itemInfor.setId(item.getId());
             ob.GetComponent<ItemScript>().itemInfor.setSub_type(item.getSub_type());
             ob.GetComponent<ItemScript>().itemInfor.setName(names);
             ob.GetComponent<ItemScript>().itemInfor.setPoint(item.getPoint());
             ob.GetComponent<ItemScript>().itemInfor.setType(item.getType());
             ob.GetComponent<ItemScript>().itemInfor.setPosition(positions);
-            ob.GetComponent<ItemScript>().itemInfor.setMass(masss);
+            ob.GetComponent<ItemScript>().itemInfor.setMass(item.getMass());
             ob.GetComponent<ItemScript>().itemInfor.setKey(item.getKey());
             Vector2 pos;
             if (checkChuPhong(Player1User, room))

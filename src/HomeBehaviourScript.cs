@@ -228,8 +228,6 @@ public partial class HomeBehaviourScript : MonoBehaviour,DefaultNamespace.StoreU
     void OnUserJoinRoom(BaseEvent evt)
     {
 
-        ISFSObject data = (SFSObject)evt.Params["params"];
-        bool isRoom = (evt.Params["room"] as Room).Name == tempRoomName;
 
     }
 

@@ -164,11 +164,7 @@ public class PodController : MonoBehaviour
 
                 podShoot.PutInt("POD_SHOOT", 1);
 
-                Vector2 origin = this.transform.position;
-                Vector2 position = this.transform.position;
-                float angle = _angle;
-
-                Pod pod = new Pod(this.transform.position.x, this.transform.position.y, angle, isCollision);
+                Pod pod = new Pod(this.transform.position.x, this.transform.position.y, _angle, isCollision);
 
                 podShoot.PutUtfString("POD_DATA", JsonUtility.ToJson(pod));
                 sendObjectMessage(podShoot);
@@ -302,11 +298,7 @@ public class PodController : MonoBehaviour
         {
             Sfs2X.Entities.Data.ISFSObject cannonRotationObject = new Sfs2X.Entities.Data.SFSObject();
 
-            Vector2 origin = this.transform.position;
-            Vector2 position = this.transform.position;
-            float angle = _angle;
-
-            Pod pod = new Pod(this.transform.position.x, this.transform.position.y, angle, isCollision);
+            Pod pod = new Pod(this.transform.position.x, this.transform.position.y, _angle, isCollision);
 
             cannonRotationObject.PutUtfString("POD_DATA", JsonUtility.ToJson(pod));
             sendObjectMessage(cannonRotationObject);
@@ -316,7 +308,6 @@ public class PodController : MonoBehaviour
     public void OnObjectMessage(BaseEvent e)
     {
         Sfs2X.Entities.Data.ISFSObject message = (Sfs2X.Entities.Data.ISFSObject)e.Params["message"];
-        User sender = (User)e.Params["sender"];
 
         if (!isMine && message != null)
         {
@@ -547,11 +538,7 @@ public class PodController : MonoBehaviour
 
             resetPod.PutInt("RESETPOD", 1);
 
-            Vector2 origin = this.transform.position;
-            Vector2 position = this.transform.position;
-            float angle = _angle;
-
-            Pod pod = new Pod(this.transform.position.x, this.transform.position.y, angle, isCollision);
+            Pod pod = new Pod(this.transform.position.x, this.transform.position.y, _angle, isCollision);
 
             resetPod.PutUtfString("POD_DATA", JsonUtility.ToJson(pod));
             sendObjectMessage(resetPod);
@@ -598,7 +585,6 @@ public class PodController : MonoBehaviour
             {
 
 
-                _Rob.GetComponent<ItemScript>().itemInfor.getType();
                 //Send kich hoat tinh nang cua item
                 Item item = new Item();
                 item.setKey(_Rob.GetComponent<ItemScript>().itemInfor.getKey());
@@ -841,9 +827,7 @@ public class PodController : MonoBehaviour
                 collision.transform.parent = this.transform;
                 _Rob.transform.position = this.transform.GetChild(0).position;
 
-                float sl = _Rob.GetComponent<ItemScript>().itemInfor.mass;
-
-                _slowDown = sl;
+                _slowDown = _Rob.GetComponent<ItemScript>().itemInfor.mass;
                 isDrag = true;
                 isCollision = true;
 
@@ -873,11 +857,7 @@ public class PodController : MonoBehaviour
                 {
                     thebest.PutInt("ITEM_TRIGGER", id);
 
-                    Vector2 origin = this.transform.position;
-                    Vector2 position = this.transform.position;
-                    float angle = _angle;
-
-                    Pod pod = new Pod(this.transform.position.x, this.transform.position.y, angle, isCollision);
+                    Pod pod = new Pod(this.transform.position.x, this.transform.position.y, _angle, isCollision);
 
                     thebest.PutUtfString("POD_DATA", JsonUtility.ToJson(pod));
                     sendObjectMessage(thebest);
@@ -913,14 +893,10 @@ public class PodController : MonoBehaviour
                 collision.transform.parent = this.transform;
                 _Rob.transform.position = this.transform.GetChild(0).position;
 
-                float sl = _Rob.GetComponent<ItemScript>().itemInfor.mass;
-
-                _slowDown = sl;
+                _slowDown = _Rob.GetComponent<ItemScript>().itemInfor.mass;
                 isDrag = true;
                 isCollision = true;
 
-                Sfs2X.Entities.Data.ISFSObject thebest = new Sfs2X.Entities.Data.SFSObject();
-                int id = _Rob.GetComponent<ItemScript>().itemInfor.getId();
                 int sub_type = _Rob.GetComponent<ItemScript>().itemInfor.getSub_type();
 
                 if (_Rob.GetComponent<ItemScript>().itemInfor.getType() == _supportType)

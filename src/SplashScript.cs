@@ -87,8 +87,7 @@ public class SplashScript : MonoBehaviour
         // Setting value after the listener is added fires onValueChanged only when the value
         // differs, which updates positionSelect and the field; a stored 0 leaves positionSelect at
         // its default 0.
-        int tempP = PlayerPrefs.GetInt(Constance.POS_HOST, 0);
-        _dropdownServer.value = tempP;
+        _dropdownServer.value = PlayerPrefs.GetInt(Constance.POS_HOST, 0);
     }
 
     public void initConnectionToServer(int positionInList)

@@ -24,7 +24,6 @@ public class UniformModifier : ProceduralImageModifier {
 	//----------------------------------
 	public override Vector4 CalculateRadius(Rect imageRect) {
 		// A radius of 10 yields (10, 10, 10, 10) whether the image is 50 or 500 pixels wide.
-		var r = radius;
-		return new Vector4(r,r,r,r);
+		return new Vector4(radius, radius, radius, radius);
 	}
 }

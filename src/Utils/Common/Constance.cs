@@ -223,24 +223,12 @@ namespace Utils.Common
             }
 
 
-            var profiles = ObjUtils.objFromJson<UserProfile>(userProfile.GetSFSObjectValue().ToJson());
-            if (profiles == null)
-            {
-                return null;
-            }
-
-            return profiles;
+            return ObjUtils.objFromJson<UserProfile>(userProfile.GetSFSObjectValue().ToJson());
         }
         public static UserVariable getUserVariable(SmartFox _sfs, User user, string VariableName)
         {
 
-            UserVariable varstatistic = user.GetVariable(VariableName);
-            if (varstatistic == null)
-            {
-                return null;
-            }
-
-            return varstatistic;
+            return user.GetVariable(VariableName);
         }
         public static UserProfile getProfile(SmartFox smartFox)
         {

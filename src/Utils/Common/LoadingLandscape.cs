@@ -69,7 +69,6 @@ namespace Utils.Common
             AsyncOperation async = SceneManager.LoadSceneAsync(sceneName);
             while (!async.isDone)
             {
-                float progress = Mathf.Clamp01(async.progress / 0.9f);
                 yield return null;
             }
         }
