@@ -79,7 +79,7 @@ public class GamePlayController : MonoBehaviour
     public TMP_Text TimeCountDown;
     public Button PlayAgain, BackHome;
     public Text PlayAgainText;
-    private GameObject mapGenertate;
+    private GameObject mapGenerated;
     public GameObject 
         CarState1,
         Carstate2,
@@ -699,12 +699,12 @@ public class GamePlayController : MonoBehaviour
                 Vector2 pos;
                 if (checkChuPhong(Player1User, sfs.LastJoinedRoom))
                 {
-                    pos = mapGenertate.transform.GetChild(item1.getPosition()).transform.position;
+                    pos = mapGenerated.transform.GetChild(item1.getPosition()).transform.position;
                 }
                 else
                 {
-                    pos.x = mapGenertate.transform.GetChild(item1.getPosition()).transform.position.x * -1;
-                    pos.y = mapGenertate.transform.GetChild(item1.getPosition()).transform.position.y;
+                    pos.x = mapGenerated.transform.GetChild(item1.getPosition()).transform.position.x * -1;
+                    pos.y = mapGenerated.transform.GetChild(item1.getPosition()).transform.position.y;
                     
                 }
                 item.transform.position = pos;
@@ -760,22 +760,22 @@ public class GamePlayController : MonoBehaviour
                             x2Object.transform.localPosition = new Vector2(0, 0);
                         }else if (ob.getResultType() == 2)
                         {
-                            GameObject tensaiObject = Instantiate(Resources.Load("Prefabs/support_theft") as GameObject, new Vector2(0, 0),
+                            GameObject theftObject = Instantiate(Resources.Load("Prefabs/support_theft") as GameObject, new Vector2(0, 0),
                                      Quaternion.identity);
-                            Destroy(tensaiObject.GetComponent<Collider2D>());
-                            tensaiObject.GetComponent<ItemScript>().itemInfor.setId(ob.getItemId());
-                            tensaiObject.GetComponent<ItemScript>().itemInfor.setKey(ob.getItemKey());
-                            tensaiObject.tag = "Theft";
+                            Destroy(theftObject.GetComponent<Collider2D>());
+                            theftObject.GetComponent<ItemScript>().itemInfor.setId(ob.getItemId());
+                            theftObject.GetComponent<ItemScript>().itemInfor.setKey(ob.getItemKey());
+                            theftObject.tag = "Theft";
                             if (vt == 0)
                             {
-                                tensaiObject.transform.parent = Player1SP1.transform;
+                                theftObject.transform.parent = Player1SP1.transform;
                             }
                             else if (vt == 1)
                             {
-                                tensaiObject.transform.parent = Player1SP2.transform;
+                                theftObject.transform.parent = Player1SP2.transform;
                             }
 
-                            tensaiObject.transform.localPosition = new Vector3(0, 0,5);
+                            theftObject.transform.localPosition = new Vector3(0, 0,5);
                             
                         }else if (ob.getResultType() == 3)
                         {
@@ -820,21 +820,21 @@ public class GamePlayController : MonoBehaviour
                             x2Object1.transform.localPosition = new Vector2(0, 0);
                         }else if (ob.getResultType() == 2)
                         {
-                            GameObject tensaiObject1 = Instantiate(Resources.Load("Prefabs/support_theft") as GameObject, new Vector2(0, 0),
+                            GameObject theftObject1 = Instantiate(Resources.Load("Prefabs/support_theft") as GameObject, new Vector2(0, 0),
                                      Quaternion.identity);
-                            tensaiObject1.GetComponent<ItemScript>().itemInfor.setId(ob.getItemId());
-                            tensaiObject1.GetComponent<ItemScript>().itemInfor.setKey(ob.getItemKey());
-                            tensaiObject1.tag = "Theft";
+                            theftObject1.GetComponent<ItemScript>().itemInfor.setId(ob.getItemId());
+                            theftObject1.GetComponent<ItemScript>().itemInfor.setKey(ob.getItemKey());
+                            theftObject1.tag = "Theft";
                             if (vt1 == 0)
                             {
-                                tensaiObject1.transform.parent = Player2SP1.transform;
+                                theftObject1.transform.parent = Player2SP1.transform;
                             }
                             else if (vt1 == 1)
                             {
-                                tensaiObject1.transform.parent = Player2SP2.transform;
+                                theftObject1.transform.parent = Player2SP2.transform;
                             }
 
-                            tensaiObject1.transform.localPosition = new Vector2(0, 0);
+                            theftObject1.transform.localPosition = new Vector2(0, 0);
                         }else if (ob.getResultType() == 3)
                         {
                             GameObject bombObject1 = Instantiate(Resources.Load("Prefabs/support_bomb") as GameObject, new Vector2(0, 0),
@@ -882,19 +882,19 @@ public class GamePlayController : MonoBehaviour
                 if (itemAction.getSub_type() == 1)
                 {
                     _remotePlayer.GetComponentInChildren<PodController>().OnX2Speed();
-                    Item ii=new Item();
-                    ii.setKey(itemAction.getKey());
-                    ii.setBotAction(true);
-                    SFSObject objOut3 = SFSObject.NewFromJsonData(JsonUtility.ToJson(ii));
+                    Item send=new Item();
+                    send.setKey(itemAction.getKey());
+                    send.setBotAction(true);
+                    SFSObject objOut3 = SFSObject.NewFromJsonData(JsonUtility.ToJson(send));
                     sfs.Send(new ExtensionRequest(Constance.CMD_GOLDMINER_ACTION_USE_SUPPORT, objOut3, sfs.LastJoinedRoom));
                     Destroy(listItem[itemAction.getId()].gameObject);
                     
                 }else if (itemAction.getSub_type() == 2)
                 {
-                    Item ii=new Item();
-                    ii.setKey(itemAction.getKey());
-                    ii.setBotAction(true);
-                    SFSObject objOut3 = SFSObject.NewFromJsonData(JsonUtility.ToJson(ii));
+                    Item send=new Item();
+                    send.setKey(itemAction.getKey());
+                    send.setBotAction(true);
+                    SFSObject objOut3 = SFSObject.NewFromJsonData(JsonUtility.ToJson(send));
                     sfs.Send(new ExtensionRequest(Constance.CMD_GOLDMINER_ACTION_USE_SUPPORT, objOut3, sfs.LastJoinedRoom));
                     Destroy(listItem[itemAction.getId()].gameObject);
                 }
@@ -904,10 +904,10 @@ public class GamePlayController : MonoBehaviour
                     {
                         return;
                     }
-                    Item ii=new Item();
-                    ii.setKey(itemAction.getKey());
-                    ii.setBotAction(true);
-                    SFSObject objOut3 = SFSObject.NewFromJsonData(JsonUtility.ToJson(ii));
+                    Item send=new Item();
+                    send.setKey(itemAction.getKey());
+                    send.setBotAction(true);
+                    SFSObject objOut3 = SFSObject.NewFromJsonData(JsonUtility.ToJson(send));
                     sfs.Send(new ExtensionRequest(Constance.CMD_GOLDMINER_ACTION_USE_SUPPORT, objOut3, sfs.LastJoinedRoom));
                     Destroy(Instantiate(Resources.Load("Prefabs/" + _BoomPrefab2Name) as GameObject,
                         _localPlayer.transform.position, Quaternion.identity), 0.3f);
@@ -998,7 +998,7 @@ public class GamePlayController : MonoBehaviour
                     string positionSupport = hit.transform.name;
                     if (hit.transform.GetChild(0).transform.tag == "Boom")
                     {
-                        if (!_remotePlayer.GetComponentInChildren<PodController>().checkThowBoom())
+                        if (!_remotePlayer.GetComponentInChildren<PodController>().checkThrowBoom())
                         {
                             Destroy(Instantiate(x_prefab, hit.transform.position, Quaternion.identity), 1f);
                             return;
@@ -1008,16 +1008,16 @@ public class GamePlayController : MonoBehaviour
                         objOut2.PutUtfString("THROW_BOOM", positionSupport);
                         sendObjectMessage(objOut2);
                         SoundController.instance.playUseSupportItem();
-                        QueueSupportItem.instance.SuportQueueLocal.Clear();
+                        QueueSupportItem.instance.SupportQueueLocal.Clear();
                         if (positionSupport== "Player1SP1")
                         {
-                            QueueSupportItem.instance.SuportQueueLocal.Enqueue(1);
-                            QueueSupportItem.instance.SuportQueueLocal.Enqueue(0);
+                            QueueSupportItem.instance.SupportQueueLocal.Enqueue(1);
+                            QueueSupportItem.instance.SupportQueueLocal.Enqueue(0);
                         }
                         else
                         {
-                            QueueSupportItem.instance.SuportQueueLocal.Enqueue(0);
-                            QueueSupportItem.instance.SuportQueueLocal.Enqueue(1);
+                            QueueSupportItem.instance.SupportQueueLocal.Enqueue(0);
+                            QueueSupportItem.instance.SupportQueueLocal.Enqueue(1);
                         }
                         Destroy(Instantiate(boomObject, _localPlayer.transform.position, Quaternion.identity), 0.3f);
                         Invoke("_InstantiateBoomBang", 0.3f);
@@ -1035,16 +1035,16 @@ public class GamePlayController : MonoBehaviour
                             Destroy(Instantiate(x_prefab, hit.transform.position, Quaternion.identity), 1);
                             return;
                         }
-                        QueueSupportItem.instance.SuportQueueLocal.Clear();
+                        QueueSupportItem.instance.SupportQueueLocal.Clear();
                         if (positionSupport== "Player1SP1")
                         {
-                            QueueSupportItem.instance.SuportQueueLocal.Enqueue(1);
-                            QueueSupportItem.instance.SuportQueueLocal.Enqueue(0);
+                            QueueSupportItem.instance.SupportQueueLocal.Enqueue(1);
+                            QueueSupportItem.instance.SupportQueueLocal.Enqueue(0);
                         }
                         else
                         {
-                            QueueSupportItem.instance.SuportQueueLocal.Enqueue(0);
-                            QueueSupportItem.instance.SuportQueueLocal.Enqueue(1);
+                            QueueSupportItem.instance.SupportQueueLocal.Enqueue(0);
+                            QueueSupportItem.instance.SupportQueueLocal.Enqueue(1);
                         }
                         objOut2.PutUtfString("X2SPEED", positionSupport);
                         sendObjectMessage(objOut2);
@@ -1061,16 +1061,16 @@ public class GamePlayController : MonoBehaviour
                             return;
                         }
                         var objOut2 = new SFSObject();
-                        QueueSupportItem.instance.SuportQueueLocal.Clear();
+                        QueueSupportItem.instance.SupportQueueLocal.Clear();
                         if (positionSupport== "Player1SP1")
                         {
-                            QueueSupportItem.instance.SuportQueueLocal.Enqueue(1);
-                            QueueSupportItem.instance.SuportQueueLocal.Enqueue(0);
+                            QueueSupportItem.instance.SupportQueueLocal.Enqueue(1);
+                            QueueSupportItem.instance.SupportQueueLocal.Enqueue(0);
                         }
                         else
                         {
-                            QueueSupportItem.instance.SuportQueueLocal.Enqueue(0);
-                            QueueSupportItem.instance.SuportQueueLocal.Enqueue(1);
+                            QueueSupportItem.instance.SupportQueueLocal.Enqueue(0);
+                            QueueSupportItem.instance.SupportQueueLocal.Enqueue(1);
                         }
                         var temp=hit.transform.GetChild(0).gameObject;
                         Item send = new Item();
@@ -1231,31 +1231,31 @@ public class GamePlayController : MonoBehaviour
         var items = map.getList();
         var mapPrefab = Resources.Load("Prefabs/Map_" + map.getId()) as GameObject;
         background.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Sprites/Background/Background_" + map.getId());
-        Destroy(mapGenertate);
-        mapGenertate = Instantiate(mapPrefab, new Vector2(0, 0), Quaternion.identity);
+        Destroy(mapGenerated);
+        mapGenerated = Instantiate(mapPrefab, new Vector2(0, 0), Quaternion.identity);
         foreach (var item in items)
         {
-            var names = item.getName();
-            var positions = item.getPosition();
-            var ob = Instantiate(Resources.Load("Prefabs/" + names) as GameObject, new Vector2(0, 0),
+            var itemName = item.getName();
+            var itemPosition = item.getPosition();
+            var ob = Instantiate(Resources.Load("Prefabs/" + itemName) as GameObject, new Vector2(0, 0),
                 Quaternion.identity);
             ob.GetComponent<ItemScript>().itemInfor.setId(item.getId());
             ob.GetComponent<ItemScript>().itemInfor.setSub_type(item.getSub_type());
-            ob.GetComponent<ItemScript>().itemInfor.setName(names);
+            ob.GetComponent<ItemScript>().itemInfor.setName(itemName);
             ob.GetComponent<ItemScript>().itemInfor.setPoint(item.getPoint());
             ob.GetComponent<ItemScript>().itemInfor.setType(item.getType());
-            ob.GetComponent<ItemScript>().itemInfor.setPosition(positions);
+            ob.GetComponent<ItemScript>().itemInfor.setPosition(itemPosition);
             ob.GetComponent<ItemScript>().itemInfor.setMass(item.getMass());
             ob.GetComponent<ItemScript>().itemInfor.setKey(item.getKey());
             Vector2 pos;
             if (checkChuPhong(Player1User, room))
             {
-                pos = mapGenertate.transform.GetChild(positions).transform.position;
+                pos = mapGenerated.transform.GetChild(itemPosition).transform.position;
             }
             else
             {
-                pos.x = mapGenertate.transform.GetChild(positions).transform.position.x * -1;
-                pos.y = mapGenertate.transform.GetChild(positions).transform.position.y;
+                pos.x = mapGenerated.transform.GetChild(itemPosition).transform.position.x * -1;
+                pos.y = mapGenerated.transform.GetChild(itemPosition).transform.position.y;
             }
             
             ob.transform.position = pos;
@@ -1362,20 +1362,20 @@ public class GamePlayController : MonoBehaviour
         
         if (Player1SP1.transform.childCount == 0)
         {
-            QueueSupportItem.instance.SuportQueueLocal.Enqueue(0);
+            QueueSupportItem.instance.SupportQueueLocal.Enqueue(0);
             vt = 0;
         }
 
         if (Player1SP1.transform.childCount == 1 && Player1SP2.transform.childCount == 0)
         {
-            QueueSupportItem.instance.SuportQueueLocal.Enqueue(1);
+            QueueSupportItem.instance.SupportQueueLocal.Enqueue(1);
             vt = 1;
         }
 
         if (Player1SP1.transform.childCount == 1 && Player1SP2.transform.childCount == 1)
         {
             Debug.Log("full");
-            var remove = (int)QueueSupportItem.instance.SuportQueueLocal.Dequeue();
+            var remove = (int)QueueSupportItem.instance.SupportQueueLocal.Dequeue();
             Debug.Log("vt: "+remove);
             if (remove == 0)
             {
@@ -1383,7 +1383,7 @@ public class GamePlayController : MonoBehaviour
                 {
                     Destroy(child.gameObject);
                 }
-                QueueSupportItem.instance.SuportQueueLocal.Enqueue(0);
+                QueueSupportItem.instance.SupportQueueLocal.Enqueue(0);
                 vt = 0;
             }
             else
@@ -1392,7 +1392,7 @@ public class GamePlayController : MonoBehaviour
                 {
                     Destroy(child.gameObject);
                 }
-                QueueSupportItem.instance.SuportQueueLocal.Enqueue(1);
+                QueueSupportItem.instance.SupportQueueLocal.Enqueue(1);
                 vt = 1;
             }
         }
@@ -1404,26 +1404,26 @@ public class GamePlayController : MonoBehaviour
         var vt1 = 0;
         if (Player2SP1.transform.childCount == 0)
         {
-            QueueSupportItem.instance.SuportQueueRemote.Enqueue(0);
+            QueueSupportItem.instance.SupportQueueRemote.Enqueue(0);
             vt1 = 0;
         }
 
         if (Player2SP1.transform.childCount == 1 && Player2SP2.transform.childCount == 0)
         {
-            QueueSupportItem.instance.SuportQueueRemote.Enqueue(1);
+            QueueSupportItem.instance.SupportQueueRemote.Enqueue(1);
             vt1 = 1;
         }
 
         if (Player2SP1.transform.childCount == 1 && Player2SP2.transform.childCount == 1)
         {
-            var remove = (int)QueueSupportItem.instance.SuportQueueRemote.Dequeue();
+            var remove = (int)QueueSupportItem.instance.SupportQueueRemote.Dequeue();
             if (remove == 0)
             {
                 foreach (Transform child in Player2SP1.transform)
                 {
                     Destroy(child.gameObject);
                 }
-                QueueSupportItem.instance.SuportQueueRemote.Enqueue(0);
+                QueueSupportItem.instance.SupportQueueRemote.Enqueue(0);
                 vt1 = 0;
             }
             else
@@ -1432,7 +1432,7 @@ public class GamePlayController : MonoBehaviour
                 {
                     Destroy(child.gameObject);
                 }
-                QueueSupportItem.instance.SuportQueueRemote.Enqueue(1);
+                QueueSupportItem.instance.SupportQueueRemote.Enqueue(1);
                 vt1 = 1;
             }
         }

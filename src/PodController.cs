@@ -400,10 +400,10 @@ public class PodController : MonoBehaviour
 
             if (message.ContainsKey("DESTROY_ITEM"))
             {
-                int sub_type = message.GetInt("DESTROY_ITEM");
-                if (GamePlayController.Instance.listItem.ContainsKey(sub_type))
+                int id = message.GetInt("DESTROY_ITEM");
+                if (GamePlayController.Instance.listItem.ContainsKey(id))
                 {
-                    Destroy(GamePlayController.Instance.listItem[sub_type].gameObject);
+                    Destroy(GamePlayController.Instance.listItem[id].gameObject);
                     if (pobState == PobState.REWIND)
                         OnResetPod();
                 }
@@ -597,40 +597,40 @@ public class PodController : MonoBehaviour
                 {
                     int id;
 
-                    Sfs2X.Entities.Data.ISFSObject thebest = new Sfs2X.Entities.Data.SFSObject();
+                    Sfs2X.Entities.Data.ISFSObject destroyItem = new Sfs2X.Entities.Data.SFSObject();
                     id = _Rob.GetComponent<ItemScript>().itemInfor.getId();
                     Destroy(_Rob);
 
                     //Send DestroyItem
-                    thebest.PutInt("DESTROY_ITEM", id);
+                    destroyItem.PutInt("DESTROY_ITEM", id);
                     if (isMine)
-                        sendObjectMessage(thebest);
+                        sendObjectMessage(destroyItem);
                 }
                 else
                 {
                     Vector2 vt_nui;
                     vt_nui = new Vector2();
-                    int instaintiateSP = 0;
+                    int instantiateSP = 0;
                     _Rob.transform.parent = null;
                     //Player1SP1/ Player1SP2
                     if (Player1SP1.transform.childCount == 0) //SP1
                     {
                         vt_nui = Player1SP1.transform.position;
-                        QueueSupportItem.instance.SuportQueueLocal.Enqueue(0);
-                        instaintiateSP = 0;
+                        QueueSupportItem.instance.SupportQueueLocal.Enqueue(0);
+                        instantiateSP = 0;
                     }
 
                     if ((Player1SP1.transform.childCount == 1 && Player1SP2.transform.childCount == 0)) // SP2
                     {
                         vt_nui = Player1SP2.transform.position;
-                        QueueSupportItem.instance.SuportQueueLocal.Enqueue(1);
-                        instaintiateSP = 1;
+                        QueueSupportItem.instance.SupportQueueLocal.Enqueue(1);
+                        instantiateSP = 1;
                     }
 
                     if (Player1SP1.transform.childCount == 1 && Player1SP2.transform.childCount == 1)
                     {
 
-                        if ((int)QueueSupportItem.instance.SuportQueueLocal.Dequeue() == 0)
+                        if ((int)QueueSupportItem.instance.SupportQueueLocal.Dequeue() == 0)
                         {
                             foreach (Transform child in Player1SP1.transform)
                             {
@@ -645,8 +645,8 @@ public class PodController : MonoBehaviour
                             }
 
                             vt_nui = Player1SP1.transform.position;
-                            QueueSupportItem.instance.SuportQueueLocal.Enqueue(0);
-                            instaintiateSP = 0;
+                            QueueSupportItem.instance.SupportQueueLocal.Enqueue(0);
+                            instantiateSP = 0;
                         }
                         else
                         {
@@ -663,13 +663,13 @@ public class PodController : MonoBehaviour
 
                             }
                             vt_nui = Player1SP2.transform.position;
-                            QueueSupportItem.instance.SuportQueueLocal.Enqueue(1);
-                            instaintiateSP = 1;
+                            QueueSupportItem.instance.SupportQueueLocal.Enqueue(1);
+                            instantiateSP = 1;
                         }
                     }
 
                     _Rob.transform.position = vt_nui;
-                    if (instaintiateSP == 0)
+                    if (instantiateSP == 0)
                     {
                         _Rob.transform.parent = Player1SP1.transform;
                     }
@@ -702,25 +702,25 @@ public class PodController : MonoBehaviour
                     Vector2 vt_nui;
                     vt_nui = new Vector2();
                     _Rob.transform.parent = null;
-                    int instaintiateSP = 0;
+                    int instantiateSP = 0;
                     //Player2SP1/ Player2SP2
                     if (Player2SP1.transform.childCount == 0) //SP1
                     {
                         vt_nui = Player2SP1.transform.position;
-                        QueueSupportItem.instance.SuportQueueRemote.Enqueue(0);
-                        instaintiateSP = 0;
+                        QueueSupportItem.instance.SupportQueueRemote.Enqueue(0);
+                        instantiateSP = 0;
                     }
 
                     if ((Player2SP1.transform.childCount == 1 && Player2SP2.transform.childCount == 0)) // SP2
                     {
                         vt_nui = Player2SP2.transform.position;
-                        QueueSupportItem.instance.SuportQueueRemote.Enqueue(1);
-                        instaintiateSP = 1;
+                        QueueSupportItem.instance.SupportQueueRemote.Enqueue(1);
+                        instantiateSP = 1;
                     }
 
                     if (Player2SP1.transform.childCount == 1 && Player2SP2.transform.childCount == 1)
                     {
-                        if ((int)QueueSupportItem.instance.SuportQueueRemote.Dequeue() == 0)
+                        if ((int)QueueSupportItem.instance.SupportQueueRemote.Dequeue() == 0)
                         {
                             foreach (Transform child in Player2SP1.transform)
                             {
@@ -728,8 +728,8 @@ public class PodController : MonoBehaviour
                             }
 
                             vt_nui = Player2SP1.transform.position;
-                            QueueSupportItem.instance.SuportQueueRemote.Enqueue(0);
-                            instaintiateSP = 0;
+                            QueueSupportItem.instance.SupportQueueRemote.Enqueue(0);
+                            instantiateSP = 0;
                         }
                         else
                         {
@@ -740,8 +740,8 @@ public class PodController : MonoBehaviour
                             }
 
                             vt_nui = Player2SP2.transform.position;
-                            QueueSupportItem.instance.SuportQueueRemote.Enqueue(1);
-                            instaintiateSP = 1;
+                            QueueSupportItem.instance.SupportQueueRemote.Enqueue(1);
+                            instantiateSP = 1;
 
                         }
                     }
@@ -750,7 +750,7 @@ public class PodController : MonoBehaviour
 
 
                     _Rob.transform.position = vt_nui;
-                    if (instaintiateSP == 0)
+                    if (instantiateSP == 0)
                     {
                         _Rob.transform.parent = Player2SP1.transform;
                     }
@@ -832,7 +832,7 @@ public class PodController : MonoBehaviour
                 isCollision = true;
 
                 //Chi gui 1 lan
-                Sfs2X.Entities.Data.ISFSObject thebest = new Sfs2X.Entities.Data.SFSObject();
+                Sfs2X.Entities.Data.ISFSObject triggerItem = new Sfs2X.Entities.Data.SFSObject();
                 int id = _Rob.GetComponent<ItemScript>().itemInfor.getId();
                 int sub_type = _Rob.GetComponent<ItemScript>().itemInfor.getSub_type();
                 if (_Rob.GetComponent<ItemScript>().itemInfor.getType() == _supportType)
@@ -855,12 +855,12 @@ public class PodController : MonoBehaviour
 
                 if (isMine)
                 {
-                    thebest.PutInt("ITEM_TRIGGER", id);
+                    triggerItem.PutInt("ITEM_TRIGGER", id);
 
                     Pod pod = new Pod(this.transform.position.x, this.transform.position.y, _angle, isCollision);
 
-                    thebest.PutUtfString("POD_DATA", JsonUtility.ToJson(pod));
-                    sendObjectMessage(thebest);
+                    triggerItem.PutUtfString("POD_DATA", JsonUtility.ToJson(pod));
+                    sendObjectMessage(triggerItem);
                 }
 
 
@@ -953,7 +953,7 @@ public class PodController : MonoBehaviour
     {
     }
 
-    public bool checkThowBoom()
+    public bool checkThrowBoom()
     {
         if (pobState == PodController.PobState.ROTATION)
             return false;

@@ -10,7 +10,7 @@ public class QueueSupportItem : MonoBehaviour
     {
         instance = this;
     }
-    public  Queue SuportQueueLocal = new Queue(2);
-    public  Queue SuportQueueRemote = new Queue(2);
+    public  Queue SupportQueueLocal = new Queue(2);
+    public  Queue SupportQueueRemote = new Queue(2);
 
 }
