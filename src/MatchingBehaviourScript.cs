@@ -29,7 +29,7 @@ public class MatchingBehaviourScript : MonoBehaviour
     [SerializeField] private Image NationalMe;
     [SerializeField] private Image AvatarPlayer;
     [SerializeField] private Image NationalTheir;
-    private bool alreadyHide;
+    private bool alreadyShown;
     private float time;
     private bool isMatched;
     private bool isStart;
@@ -61,16 +61,16 @@ public class MatchingBehaviourScript : MonoBehaviour
     {
         if (isShow)
         {
-            if (!alreadyHide)
+            if (!alreadyShown)
             {
-                alreadyHide = true;
+                alreadyShown = true;
                 rootAnim.Play("ShowMatching");
                 isStart = true;
             }
         }
         else
         {
-            alreadyHide = false;
+            alreadyShown = false;
             rootAnim.Play("HideMatching");
         }
 

@@ -50,14 +50,14 @@ public class SettingBehaviour : MonoBehaviour
         {
             GoogleMobileAdsScript.instance.showBanner(false);
             // DeleteAll clears every key, not just these three switches, so after logout the
-            // switches read back as on through the defaults in checkSetings.
+            // switches read back as on through the defaults in checkSettings.
             PlayerPrefs.DeleteAll();
             HomeBehaviourScript.instance.sendLogout();
             Constance.LoadSceneAsyn("Authent Scene");
         }));
         // This loads the stored switches into the toggles before the first Update; otherwise
         // Update would write the toggles' scene defaults over the stored values.
-        checkSetings();
+        checkSettings();
     }
 
     /// <summary>
@@ -95,7 +95,7 @@ public class SettingBehaviour : MonoBehaviour
         }
     }
 
-    private void checkSetings()
+    private void checkSettings()
     {
         // A missing key defaults to 1, so a fresh install or a cleared store shows all three
         // switches on; any positive stored value counts as on.

@@ -22,7 +22,7 @@ public class Toast : MonoBehaviour
 
     private IEnumerator showToastCOR(string text, int duration)
     {
-        Color orginalColor = txt.color;
+        Color originalColor = txt.color;
 
         txt.text = text;
         txt.enabled = true;
@@ -42,7 +42,7 @@ public class Toast : MonoBehaviour
         yield return fadeInAndOut(txt, false, 0.5f);
 
         txt.enabled = false;
-        txt.color = orginalColor;
+        txt.color = originalColor;
     }
     private IEnumerator fadeInAndOut(Text targetText, bool fadeIn, float duration)
     {

@@ -7,14 +7,14 @@ using UnityEngine;
 public class enableX2Speed : MonoBehaviour
 {
     // Start is called before the first frame update
-    SpriteRenderer spite;
+    SpriteRenderer spriteRenderer;
     void Start()
     {
-        spite = GetComponent<SpriteRenderer>();
+        spriteRenderer = GetComponent<SpriteRenderer>();
     }
     public void enableX2(bool enable)
     {
-        spite.enabled = enable;
+        spriteRenderer.enabled = enable;
     }
     // Update is called once per frame
     void Update()

@@ -193,9 +193,9 @@ namespace Utils.Common
             byte[] inputBytes = System.Text.Encoding.ASCII.GetBytes(input);
             byte[] hash = md5.ComputeHash(inputBytes);
             StringBuilder sb = new StringBuilder();
-            for (int p_i = 0; p_i < hash.Length; p_i++)
+            for (int i = 0; i < hash.Length; i++)
             {
-                sb.Append(hash[p_i].ToString("X2"));
+                sb.Append(hash[i].ToString("X2"));
             }
 
             return sb.ToString();

@@ -31,22 +31,22 @@ namespace Utils.Home.Store.AppStore
 
                 for (int j = 0; j < data.Count; j++)
                 {
-                    AppStoreProduct itemS = data[j];
+                    AppStoreProduct product = data[j];
                     if (_dicItemStore.TryGetValue(j, out ItemGold itemGold))
                     {
                         itemGold.gameObject.SetActive(true);
-                        itemGold.setData(itemS.quantity + " Gold", itemS.price, 4, itemS.icon, itemS.quantity + "");
+                        itemGold.setData(product.quantity + " Gold", product.price, 4, product.icon, product.quantity + "");
                         itemGold.btnDetail.onClick.RemoveAllListeners();
                         itemGold.btnDetail.onClick.AddListener(() =>
                         {
                             HomeBehaviourScript.instance.clickSound.Play();
-                            _listener.showBuyGold(itemS);
+                            _listener.showBuyGold(product);
                         });
                         itemGold.btnBuy.onClick.RemoveAllListeners();
                         itemGold.btnBuy.onClick.AddListener(() =>
                         {
                             HomeBehaviourScript.instance.clickSound.Play();
-                            _listener.showBuyGold(itemS);
+                            _listener.showBuyGold(product);
                         });
 
                         _dicItemStore[j] = itemGold;
@@ -56,17 +56,17 @@ namespace Utils.Home.Store.AppStore
                     {
                         ItemGold item = Instantiate(itemsView, content.transform);
                         item.transform.localScale = new Vector3(1, 1, 1);
-                        item.setData(itemS.quantity + " Gold", itemS.price, 4, itemS.icon, itemS.quantity + "");
+                        item.setData(product.quantity + " Gold", product.price, 4, product.icon, product.quantity + "");
                         item.btnDetail.onClick.AddListener(() =>
                         {
                             HomeBehaviourScript.instance.clickSound.Play();
-                            _listener.showBuyGold(itemS);
+                            _listener.showBuyGold(product);
                         });
                         item.btnBuy.onClick.RemoveAllListeners();
                         item.btnBuy.onClick.AddListener(() =>
                         {
                             HomeBehaviourScript.instance.clickSound.Play();
-                            _listener.showBuyGold(itemS);
+                            _listener.showBuyGold(product);
                         });
 
                         _dicItemStore[j] = item;
