@@ -34,7 +34,6 @@ public partial class HomeBehaviourScript : MonoBehaviour,DefaultNamespace.StoreU
     [SerializeField] private Animator inviteMatchAnim,responseDialogAnimator;
     [SerializeField] private ForceUpdate forceUpdate;
     private string avaId = "";
-    private string tempRoomName = "";
     //Invite match
     [SerializeField] private GameObject inviteMatch;
     [SerializeField] private Text textContent;
@@ -227,7 +226,6 @@ public partial class HomeBehaviourScript : MonoBehaviour,DefaultNamespace.StoreU
 
     void OnUserJoinRoom(BaseEvent evt)
     {
-
 
     }
 

@@ -22,11 +22,6 @@ namespace Utils.Home.Package
         public void initItem(List<ItemS> catPItems, PackageListener _listener)
         {
             this.Listener = _listener;
-            if (items.Count > 0)
-            {
-                items.Clear();
-            }
-
             items = new List<ItemS>(catPItems);
             if (catPItems.Count > 0)
             {
